@@ -1,0 +1,13 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Cut-in started with a completion callback.
+/// </summary>
+public class LoseStartEffect : CutInEffect
+{
+    public void StartAnimation(Action onComplete)
+    {
+        this.StartAnimator(onComplete);
+    }
+}

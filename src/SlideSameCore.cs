@@ -1,0 +1,564 @@
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Owns the 20x20 tile grid: slides, board flip, group clearing and the win check, reporting moves
+/// and the win through the public actions.
+/// </summary>
+public class SlideSameCore : MonoBehaviour
+{
+	public class BlockCoodinate
+	{
+		public int x;
+
+		public int y;
+
+		public BlockCoodinate(int _x, int _y)
+		{
+			x = _x;
+			y = _y;
+		}
+	}
+
+	/// <summary>
+	/// Indexed [column, row]; row 0 is the bottom row when the board is not flipped, and a null
+	/// cell is empty.
+	/// </summary>
+	private Block[,] BlockArray = new Block[20, 20];
+
+	private List<Block> m_DeleteBlockList = new List<Block>();
+
+	private List<Block> m_NextBlockList = new List<Block>();
+
+	private float m_BlockOffsetX = 0.62f;
+
+	private float m_BlockOffsetY = 0.62f;
+
+	private static SlideSameCore s_Instance;
+
+	/// <summary>
+	/// While set, the board is turned 180 degrees, so left, right and down are mirrored and gravity
+	/// runs toward row 19.
+	/// </summary>
+	private bool isReverse;
+
+	[SerializeField]
+	private Block baseBlock;
+
+	[SerializeField]
+	private Transform m_NextBlockParent;
+
+	private const float NextBlockOffsetY = 0.8f;
+
+	[SerializeField]
+	private Transform m_BlockParent;
+
+	public System.Action onAddEfforts;
+
+	public System.Action onClearGame;
+
+	public System.Action<int> onAddScore;
+
+	public static SlideSameCore Instance
+	{
+		get
+		{
+			// Unity's overloaded null check also catches a destroyed instance, so a stale
+			// reference is looked up again.
+			if (s_Instance == null || s_Instance.gameObject == null)
+			{
+				s_Instance = Object.FindObjectOfType<SlideSameCore>();
+			}
+			return s_Instance;
+		}
+	}
+
+	public Block BaseBlock => baseBlock;
+
+	public void OnSelectRight()
+	{
+		if (isReverse)
+		{
+			LeftMoveBlocks();
+		}
+		else
+		{
+			RightMoveBlocks();
+		}
+	}
+
+	public void OnSelectLeft()
+	{
+		if (isReverse)
+		{
+			RightMoveBlocks();
+		}
+		else
+		{
+			LeftMoveBlocks();
+		}
+	}
+
+	public void OnSelectUp()
+	{
+		ReverseBlocks();
+	}
+
+	public void OnSelectDown()
+	{
+		if (isReverse)
+		{
+			UpMoveBlocks();
+		}
+		else
+		{
+			DownMoveBlocks();
+		}
+	}
+
+	private void CreateBlockField()
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			for (int j = 0; j < 20; j++)
+			{
+				Block block = Object.Instantiate(baseBlock, m_BlockParent);
+				// Tile (j, i) sits j offsets right and i offsets up from the template, e.g. (3, 2)
+				// is 1.86 right and 1.24 up.
+				block.transform.localPosition = new Vector2(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)j, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i);
+				block.gameObject.SetActive(value: true);
+				block.gameObject.name = "Block_" + block.colorType;
+				block.SetCoordinate(j, i);
+				// Cells are stored as [column, row], matching SetCoordinate(col, row).
+				BlockArray[j, i] = block;
+			}
+		}
+	}
+
+	private void InitNextBlocks()
+	{
+	}
+
+	/// <summary>
+	/// Picks a random colour that still has at least one tile on the board; if the board is empty
+	/// no colour qualifies and the loop never ends.
+	/// </summary>
+	private Block CreateNextBlock()
+	{
+		List<int> list = new List<int>();
+		// One counter per colour value 0 to 6, used as an index by colorType.
+		for (int i = 0; i < 7; i++)
+		{
+			list.Add(0);
+		}
+		for (int j = 0; j < 20; j++)
+		{
+			for (int k = 0; k < 20; k++)
+			{
+				if (!(BlockArray[k, j] == null))
+				{
+					list[(int)BlockArray[k, j].colorType]++;
+				}
+			}
+		}
+		Block.ColorType colorType;
+		do
+		{
+			Block.ColorType num = (Block.ColorType)Random.Range(0, list.Count);
+			colorType = ((list[(int)num] <= 0) ? Block.ColorType.None : num);
+		}
+		while (colorType == Block.ColorType.None);
+		Block block = Object.Instantiate(baseBlock, m_NextBlockParent);
+		block.gameObject.SetActive(value: true);
+		return block;
+	}
+
+	public void ChangeDifficult()
+	{
+		ResetField();
+		CreateBlockField();
+		InitNextBlocks();
+	}
+
+	private void ResetField()
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			for (int j = 0; j < 20; j++)
+			{
+				if (!(BlockArray[j, i] == null))
+				{
+					Object.Destroy(BlockArray[j, i].gameObject);
+					BlockArray[j, i] = null;
+				}
+			}
+		}
+		// Nulling the entries before Clear keeps no reference to destroyed objects.
+		for (int k = 0; k < m_NextBlockList.Count; k++)
+		{
+			Object.Destroy(m_NextBlockList[k].gameObject);
+			m_NextBlockList[k] = null;
+		}
+		m_NextBlockList.Clear();
+	}
+
+	private void Update()
+	{
+		InputChack();
+	}
+
+	/// <summary>
+	/// Only one key is handled per frame, checked in the order A, D, W, S.
+	/// </summary>
+	private void InputChack()
+	{
+		if (Input.GetKeyDown(KeyCode.A))
+		{
+			OnSelectLeft();
+		}
+		else if (Input.GetKeyDown(KeyCode.D))
+		{
+			OnSelectRight();
+		}
+		else if (Input.GetKeyDown(KeyCode.W))
+		{
+			OnSelectUp();
+		}
+		else if (Input.GetKeyDown(KeyCode.S))
+		{
+			OnSelectDown();
+		}
+	}
+
+	/// <summary>
+	/// A tile with no same-coloured neighbour in the four directions is not cleared, so groups must
+	/// hold at least two tiles.
+	/// </summary>
+	public void SelectBlock(Block selectBlock)
+	{
+		bool flag = false;
+		if (selectBlock.Col > 0 && BlockArray[selectBlock.Col - 1, selectBlock.Row] != null && selectBlock.colorType == BlockArray[selectBlock.Col - 1, selectBlock.Row].colorType)
+		{
+			flag = true;
+		}
+		if (selectBlock.Col < 19 && BlockArray[selectBlock.Col + 1, selectBlock.Row] != null && selectBlock.colorType == BlockArray[selectBlock.Col + 1, selectBlock.Row].colorType)
+		{
+			flag = true;
+		}
+		if (selectBlock.Row > 0 && BlockArray[selectBlock.Col, selectBlock.Row - 1] != null && selectBlock.colorType == BlockArray[selectBlock.Col, selectBlock.Row - 1].colorType)
+		{
+			flag = true;
+		}
+		if (selectBlock.Row < 19 && BlockArray[selectBlock.Col, selectBlock.Row + 1] != null && selectBlock.colorType == BlockArray[selectBlock.Col, selectBlock.Row + 1].colorType)
+		{
+			flag = true;
+		}
+		if (flag)
+		{
+			DeleteChainBlocks(selectBlock);
+		}
+	}
+
+	/// <summary>
+	/// Flood fill over same-coloured neighbours. Each visited tile is marked explored and later
+	/// visits add nothing; as written the sum only grows through recursion and never counts a tile
+	/// itself.
+	/// </summary>
+	public int CountChainBlock(Block centerBlock)
+	{
+		int num = 0;
+		if (centerBlock.IsExplored)
+		{
+			return 0;
+		}
+		centerBlock.IsExplored = true;
+		Block block = null;
+		if (centerBlock.Col > 0)
+		{
+			block = BlockArray[centerBlock.Col - 1, centerBlock.Row];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				num += CountChainBlock(block);
+			}
+		}
+		if (centerBlock.Col < 19)
+		{
+			block = BlockArray[centerBlock.Col + 1, centerBlock.Row];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				num += CountChainBlock(block);
+			}
+		}
+		if (centerBlock.Row > 0)
+		{
+			block = BlockArray[centerBlock.Col, centerBlock.Row - 1];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				num += CountChainBlock(block);
+			}
+		}
+		if (centerBlock.Row < 19)
+		{
+			block = BlockArray[centerBlock.Col, centerBlock.Row + 1];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				num += CountChainBlock(block);
+			}
+		}
+		return num;
+	}
+
+	/// <summary>
+	/// The picked tile goes on the list first because the search adds only neighbours, never the
+	/// starting tile.
+	/// </summary>
+	public void DeleteChainBlocks(Block selectBlock)
+	{
+		m_DeleteBlockList.Add(selectBlock);
+		ExplorChainDelete(selectBlock);
+		// Cells are emptied before gravity runs so the falling tiles fill the holes.
+		for (int i = 0; i < m_DeleteBlockList.Count; i++)
+		{
+			BlockArray[m_DeleteBlockList[i].Col, m_DeleteBlockList[i].Row] = null;
+			Object.Destroy(m_DeleteBlockList[i].gameObject);
+		}
+		m_DeleteBlockList.Clear();
+		// Gravity follows the flip: toward row 0 normally and toward row 19 when flipped.
+		if (isReverse)
+		{
+			UpMoveBlocks();
+		}
+		else
+		{
+			DownMoveBlocks();
+		}
+		// Both actions are invoked without a null check, so a listener must be attached before any
+		// tile is picked.
+		onAddEfforts();
+		if (ClearCheck())
+		{
+			onClearGame();
+		}
+	}
+
+	private bool ClearCheck()
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			for (int j = 0; j < 20; j++)
+			{
+				if (BlockArray[j, i] != null)
+				{
+					return false;
+				}
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Depth-first search that marks each visited tile explored so it is expanded only once. A tile
+	/// reached from two neighbours before it is expanded can be listed twice; clearing its cell
+	/// twice does no harm.
+	/// </summary>
+	private void ExplorChainDelete(Block centerBlock)
+	{
+		if (centerBlock.IsExplored)
+		{
+			return;
+		}
+		centerBlock.IsExplored = true;
+		Block block = null;
+		if (centerBlock.Col > 0)
+		{
+			block = BlockArray[centerBlock.Col - 1, centerBlock.Row];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				m_DeleteBlockList.Add(block);
+				ExplorChainDelete(block);
+			}
+		}
+		if (centerBlock.Col < 19)
+		{
+			block = BlockArray[centerBlock.Col + 1, centerBlock.Row];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				m_DeleteBlockList.Add(block);
+				ExplorChainDelete(block);
+			}
+		}
+		if (centerBlock.Row > 0)
+		{
+			block = BlockArray[centerBlock.Col, centerBlock.Row - 1];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				m_DeleteBlockList.Add(block);
+				ExplorChainDelete(block);
+			}
+		}
+		if (centerBlock.Row < 19)
+		{
+			block = BlockArray[centerBlock.Col, centerBlock.Row + 1];
+			if (block != null && centerBlock.colorType == block.colorType)
+			{
+				m_DeleteBlockList.Add(block);
+				ExplorChainDelete(block);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Packs every row toward column 19, keeping tile order. num is the next free column counted
+	/// from the right; a tile already sitting at num stays put.
+	/// </summary>
+	public void RightMoveBlocks()
+	{
+		bool flag = false;
+		List<BlockCoodinate> list = new List<BlockCoodinate>();
+		for (int i = 0; i < 20; i++)
+		{
+			int num = 19;
+			for (int num2 = 19; num2 >= 0; num2--)
+			{
+				if (num2 == num && BlockArray[num2, i] != null)
+				{
+					num--;
+				}
+				else if (!(BlockArray[num2, i] == null))
+				{
+					BlockArray[num, i] = BlockArray[num2, i];
+					BlockArray[num2, i] = null;
+					BlockArray[num, i].SetCoordinate(num, i);
+					BlockArray[num, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)num, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i), 0.3f);
+					num--;
+					flag = true;
+				}
+			}
+			// Rows that moved at least one tile and still have a gap record their first empty
+			// column from the right.
+			if (num != 19 && num >= 0)
+			{
+				BlockCoodinate item = new BlockCoodinate(num, i);
+				list.Add(item);
+			}
+		}
+		// A move counts, and new tiles are requested, only when at least one tile actually moved.
+		if (flag)
+		{
+			onAddEfforts();
+			StartCoroutine(AddBlocks(list));
+		}
+	}
+
+	/// <summary>
+	/// Mirror of RightMoveBlocks: packs rows toward column 0, and num is the first free column
+	/// after packing.
+	/// </summary>
+	public void LeftMoveBlocks()
+	{
+		bool flag = false;
+		List<BlockCoodinate> list = new List<BlockCoodinate>();
+		for (int i = 0; i < 20; i++)
+		{
+			int num = 0;
+			for (int j = 0; j < 20; j++)
+			{
+				if (j == num && BlockArray[j, i] != null)
+				{
+					num++;
+				}
+				else if (!(BlockArray[j, i] == null))
+				{
+					BlockArray[num, i] = BlockArray[j, i];
+					BlockArray[j, i] = null;
+					BlockArray[num, i].SetCoordinate(num, i);
+					BlockArray[num, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)num, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i), 0.3f);
+					num++;
+					flag = true;
+				}
+			}
+			// For example, a row with 5 tiles packed left gives num 5, so column 5 is recorded as
+			// the first empty cell.
+			if (num <= 19 && num != 0)
+			{
+				BlockCoodinate item = new BlockCoodinate(num, i);
+				list.Add(item);
+			}
+		}
+		if (flag)
+		{
+			onAddEfforts();
+			StartCoroutine(AddBlocks(list));
+		}
+	}
+
+	/// <summary>
+	/// Packs each column toward row 19. This is gravity while flipped and does not count as a move.
+	/// </summary>
+	public void UpMoveBlocks()
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			int num = 19;
+			for (int num2 = 19; num2 >= 0; num2--)
+			{
+				if (num2 == num && BlockArray[i, num2] != null)
+				{
+					num--;
+				}
+				else if (!(BlockArray[i, num2] == null))
+				{
+					BlockArray[i, num] = BlockArray[i, num2];
+					BlockArray[i, num2] = null;
+					BlockArray[i, num].SetCoordinate(i, num);
+					BlockArray[i, num].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)i, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)num), 0.3f);
+					num--;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Packs each column toward row 0, the normal gravity direction. It does not count as a move.
+	/// </summary>
+	public void DownMoveBlocks()
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			int num = 0;
+			for (int j = 0; j < 20; j++)
+			{
+				if (j == num && BlockArray[i, j] != null)
+				{
+					num++;
+				}
+				else if (!(BlockArray[i, j] == null))
+				{
+					BlockArray[i, num] = BlockArray[i, j];
+					BlockArray[i, j] = null;
+					BlockArray[i, num].SetCoordinate(i, num);
+					BlockArray[i, num].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)i, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)num), 0.3f);
+					num++;
+				}
+			}
+		}
+	}
+
+	private void ReverseBlocks()
+	{
+		// LocalAxisAdd rotates relative to the current angle, so each flip adds 180 degrees.
+		m_BlockParent.transform.DOBlendableRotateBy(new Vector3(0f, 0f, 180f), 0.3f, RotateMode.LocalAxisAdd);
+		isReverse = !isReverse;
+		// Gravity in the new direction runs after the 0.3 s turn finishes; 0.35 s leaves a small
+		// margin.
+		Invoke("OnSelectDown", 0.35f);
+	}
+
+	private IEnumerator AddBlocks(List<BlockCoodinate> emptyList)
+	{
+		_ = emptyList.Count;
+		yield break;
+	}
+}

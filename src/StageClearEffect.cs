@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Behaviour comes entirely from CutInEffect.
+/// </summary>
+public class StageClearEffect : CutInEffect
+{
+}
