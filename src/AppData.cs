@@ -49,7 +49,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
             saveData = new SaveData();
             // OSの言語で初期化
             saveData.sysConfData.language = AppDefine.CurrentOSLanguage;
-            ZLDebug.Log("Savedata Initialized. : Because Not Exist");
+            Debug.Log("Savedata Initialized. : Because Not Exist");
 
             // The save directory sits one level above the data path and is created before the
             // first write.
@@ -67,7 +67,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
             saveData = new SaveData();
             // OSの言語で初期化
             saveData.sysConfData.language = AppDefine.CurrentOSLanguage;
-            ZLDebug.Log("Savedata Initialized. : Try load, but length = 0.");
+            Debug.Log("Savedata Initialized. : Try load, but length = 0.");
 
             ZLUtil.CreateDirectory(AppDefine.SaveDirName);
             Save();
@@ -98,7 +98,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
         }
         catch (Exception e)
         {
-            ZLDebug.Log(e.ToString());
+            Debug.Log(e.ToString());
         }
     }
 
@@ -110,7 +110,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
         // serializing null.
         if (saveData == null)
         {
-            ZLDebug.LogError("Save Data is Null!");
+            Debug.LogError("Save Data is Null!");
             return false;
         }
 
@@ -140,7 +140,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
         }
         catch (Exception e)
         {
-            ZLDebug.Log(e.ToString());
+            Debug.Log(e.ToString());
             return false;
         }
 

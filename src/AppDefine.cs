@@ -1,4 +1,4 @@
-using Res;
+using static Res;
 using UnityEngine;
 
 /// <summary>

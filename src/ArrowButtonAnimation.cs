@@ -15,8 +15,6 @@ public class ArrowButtonAnimation : MonoBehaviour
     [SerializeField]
     public float MoveTime = 1.0f;
 
-    [SerializeField]
-
     public enum ArrowTypes{
         PREV = -1,
         NEXT = 1

@@ -56,7 +56,7 @@ public class BasePopup : BaseView
 
         if (isAllowCloseB)
         {
-            if (Input.GetKeyDown(KeyCode.Escape) || PadInput.GetTriggerNow(PadButton.B))
+            if (Input.GetKeyDown(KeyCode.Escape) || PadInput.GetTriggerNow(PadInput.TriggerButtonB))
             {
                 ClosePopup();
                 Res.Play(Res.SE.Cancel);

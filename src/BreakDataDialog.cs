@@ -63,14 +63,14 @@ public class BreakDataDialog : BasePopup
 
         // A confirms whatever the cursor holds. Any direction just focuses OK, since it is the
         // only button.
-        if (PadInput.GetTriggerNow(PadInput.BUTTON.A))
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA))
         {
             DecideFocusedStage();
         }
-        else if(PadInput.GetTriggerNow(PadInput.BUTTON.Up) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Right) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Left) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Down))
+        else if(PadInput.GetTriggerNow(PadInput.TriggerUp) ||
+                PadInput.GetTriggerNow(PadInput.TriggerRight) ||
+                PadInput.GetTriggerNow(PadInput.TriggerLeft) ||
+                PadInput.GetTriggerNow(PadInput.TriggerDown))
         {
             OnEnterFocus(btnOK);
             Res.Play(Res.SE.MouseOver);

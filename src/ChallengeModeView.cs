@@ -131,37 +131,37 @@ public class ChallengeModeView : BaseView
             }
         }
 
-        if (PadInput.GetTriggerNow(PadButton.B) || Input.GetKeyDown(KeyCode.Escape))
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Escape))
         {
             LoadTitleScene();
 
             Res.Play(Res.SE.Cancel);
         }
-        else if (PadInput.GetTriggerNow(PadButton.X) || Input.GetKeyDown(KeyCode.R))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonX) || Input.GetKeyDown(KeyCode.R))
         {
             ShowRankingPopup();
 
             Res.Play(Res.SE.Decide);
         }
-        else if (PadInput.GetTriggerNow(PadButton.A) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
         {
             // Decide acts on the keyboard index, not on whatever the mouse points at.
             m_CurrentFocusBtn = btnStageList[m_StageIndex];
             DecideFocusedStage();
         }
-        else if (PadInput.GetTriggerNow(PadButton.LeftHand) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
         {
             InputStageLeft();
         }
-        else if (PadInput.GetTriggerNow(PadButton.RightHand) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
         {
             InputStageRight();
         }
-        else if (PadInput.GetTriggerNow(PadButton.LeftThumb) || Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
         {
             InputStageUp();
         }
-        else if (PadInput.GetTriggerNow(PadButton.RightThumb) || Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow))
         {
             InputStageDown();
         }

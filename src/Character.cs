@@ -134,7 +134,7 @@ public class Character : MonoBehaviour
     /// <summary>着替え設定する</summary>
     /// <param name="costumeID">着るコスチュームのID、0を指定したらベース画像のみ表示</param>
     /// <param name="isShowCostume">着替え中に表示するのを着替えたい服にしたらtrue</param>
-    public void SetCosutume(int costumeID, bool isShowCostume)
+    public void SetCosutume(int costumeID = CharacterDef.CostumeDefault, bool isShowCostume = true)
     {
 
         // 服が0の時の対応

@@ -9,7 +9,6 @@ public class CloudAnimation : MonoBehaviour {
 	/// SerializeField on an enum declaration has no effect; the public field below is the
 	/// serialized value.
 	/// </summary>
-	[SerializeField]
 	public enum CloudTypes {
 		LEFT = -1,
 		RIGHT = 1

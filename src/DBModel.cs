@@ -125,7 +125,7 @@ public class DBModel : SingletonBase<DBModel>
                 }
                 catch (Exception e)
                 {
-                    Log.Error(e.ToString());
+                    Debug.LogError(e.ToString());
                     return false;
                 }
                 return true;
@@ -173,7 +173,7 @@ public class DBModel : SingletonBase<DBModel>
         }
         catch (Exception e)
         {
-            Log.Error(e.ToString());
+            Debug.LogError(e.ToString());
             return false;
         }
         return true;

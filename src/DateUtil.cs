@@ -52,13 +52,13 @@ public class DateUtil
         var from = new DateTime();
         if (!DateTime.TryParse(_from, out from))
         {
-            ZLDebug.LogError(@"Parse Failed _from:" + _from);
+            Debug.LogError(@"Parse Failed _from:" + _from);
             return false;
         }
         var to = new DateTime();
         if (!DateTime.TryParse(_to, out to))
         {
-            ZLDebug.LogError(@"Parse Failed _to:" + _to);
+            Debug.LogError(@"Parse Failed _to:" + _to);
             return false;
         }
         // Start is inclusive and end exclusive. Both strings parse with the current culture and

@@ -23,7 +23,7 @@ public class DebugStageState : MonoBehaviour
         }
     }
 
-    private CharacterDef.Chara selectedChara = CharacterDef.Chara.None;
+    private CharacterDef.Chara selectedChara = CharacterDef.Chara.Kanon;
     public int stageIndex;
     private AppData appData = null;
 

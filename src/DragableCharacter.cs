@@ -22,7 +22,7 @@ public class DragableCharacter : MonoBehaviour
     }
 
     public bool EnableDrag = false;
-    public CharacterDef.Chara CharaType = CharacterDef.Chara.None;
+    public CharacterDef.Chara CharaType = CharacterDef.Chara.Kanon;
 
     public Character TargetCharacter { get; private set; }          // 対象のCharacter
     public int FaceCount { get { return m_Faces.Count; } }          // 今のキャラクターが持つ表情の Count

@@ -28,7 +28,7 @@ public class GameoverEffect : CutInEffect
             case GameDef.Result.TimeUp:     path = "Image/GamePlay/GraphicText/txt_timeup";     break;
             case GameDef.Result.NoMorePick: path = "Image/GamePlay/GraphicText/txt_nomorepick"; break;
             default:
-                ZLDebug.LogError("Result:" + res.ToString());
+                Debug.LogError("Result:" + res.ToString());
                 break;
         }
 

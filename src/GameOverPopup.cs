@@ -251,7 +251,7 @@ public class GameOverPopup : BasePopup
     {
         IsEnable = false;
         // Stage select goes back to the screen that matches the mode that was played.
-        if (GameValues.Instance.gameMode == GameDef.GameMode.Normal)
+        if (GameValues.Instance.gameMode == AppDefine.GameMode.StageMode)
             SceneLoader.LoadScene(AppDefine.Scenes.StageSelect, true);
         else
             SceneLoader.LoadScene(AppDefine.Scenes.ChallengeMode, true);

@@ -365,9 +365,9 @@ public class GameResultCharacter : BasePopup
                     // an unused mission.
                     imgMissionCheck1.transform.parent.gameObject.SetActive(false);
                     break;
-                case DBMStage.MissionKind.Step:
-                case DBMStage.MissionKind.Score:
-                case DBMStage.MissionKind.BadPoint:
+                case DBMStage.MissionKind.MoveCount:
+                case DBMStage.MissionKind.targetBlock:
+                case DBMStage.MissionKind.TimeLimit:
                     txtMission1.text = data.mission1Count;
                     imgMissionKind1.sprite = data.spriteMission1Kind;
                     // SetNativeSize follows each sprite change because the kind icons differ in
@@ -384,9 +384,9 @@ public class GameResultCharacter : BasePopup
                     txtMission2.enabled = false;
                     imgMissionCheck2.transform.parent.gameObject.SetActive(false);
                     break;
-                case DBMStage.MissionKind.Step:
-                case DBMStage.MissionKind.Score:
-                case DBMStage.MissionKind.BadPoint:
+                case DBMStage.MissionKind.MoveCount:
+                case DBMStage.MissionKind.targetBlock:
+                case DBMStage.MissionKind.TimeLimit:
                     txtMission2.text = data.mission2Count;
                     imgMissionKind2.sprite = data.spriteMission2Kind;
                     imgMissionKind2.SetNativeSize();
@@ -478,19 +478,19 @@ public class GameResultCharacter : BasePopup
             UnsetButtonCursorFocus();
         }
 
-        if ( PadInput.GetTriggerNow( PadInput.PAD.BUTTON1 )
+        if ( PadInput.GetTriggerNow( PadInput.TriggerButtonA )
              || Input.GetKeyDown( KeyCode.Return )
              || Input.GetKeyDown( KeyCode.Space ) )
         {
             DecideFocusedStage();
         }
-        else if( PadInput.GetTriggerNow(PadInput.PAD.UP)
+        else if( PadInput.GetTriggerNow(PadInput.TriggerUp)
                  || Input.GetKeyDown( KeyCode.UpArrow )
                  || Input.GetKeyDown( KeyCode.W ) )
         {
             MoveCursorFocus( -1 );
         }
-        else if (PadInput.GetTriggerNow(PadInput.PAD.DOWN)
+        else if (PadInput.GetTriggerNow(PadInput.TriggerDown)
                  || Input.GetKeyDown( KeyCode.DownArrow )
                  || Input.GetKeyDown( KeyCode.S ) )
         {

@@ -54,7 +54,7 @@ public class GameText {
         }
         catch (System.Exception e)
         {
-            ZLDebug.Log(e.ToString());
+            Debug.Log(e.ToString());
         }
 
         if (ret == null) return "";

@@ -153,13 +153,13 @@ public class GameValues : ZalneLia.Foundation.ZLSingletonBehaviour<GameValues>
     {
         if (!IsExistInstance)
         {
-            ZLDebug.LogWarning("PlayValues isn't exist.");
+            Debug.LogWarning("PlayValues isn't exist.");
             return;
         }
 
         if (!Instance.isVoiceLoaded)
         {
-            ZLDebug.LogWarning("Resources Not Ready.");
+            Debug.LogWarning("Resources Not Ready.");
             return;
         }
 

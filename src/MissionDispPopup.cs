@@ -108,16 +108,16 @@ public class MissionDispPopup : BasePopup
                 
 
         // Enter and Space confirm just like pad A, so the popup can be closed from the keyboard.
-        if (PadInput.GetTriggerNow(PadInput.BUTTON.A) ||
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) ||
             Input.GetKeyDown(KeyCode.Return) ||
             Input.GetKeyDown(KeyCode.Space))
         {
             DecideFocusedStage();
         }
-        else if(PadInput.GetTriggerNow(PadInput.BUTTON.Up) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Right) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Left) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Down) ||
+        else if(PadInput.GetTriggerNow(PadInput.TriggerUp) ||
+                PadInput.GetTriggerNow(PadInput.TriggerRight) ||
+                PadInput.GetTriggerNow(PadInput.TriggerLeft) ||
+                PadInput.GetTriggerNow(PadInput.TriggerDown) ||
                 Input.GetKeyDown(KeyCode.UpArrow) ||
                 Input.GetKeyDown(KeyCode.DownArrow) ||
                 Input.GetKeyDown(KeyCode.RightArrow) ||

@@ -119,19 +119,19 @@ public class PausePopup : BasePopup
 
         if (Input.GetKeyDown(KeyCode.Return) ||
             Input.GetKeyDown(KeyCode.Space) ||
-            PadInput.GetTriggerNow(PadInput.BUTTON.A))
+            PadInput.GetTriggerNow(PadInput.TriggerButtonA))
         {
             DecideFocusedStage();
         }
         else if (Input.GetKeyDown(KeyCode.UpArrow) ||
         Input.GetKeyDown(KeyCode.W) ||
-        PadInput.GetTriggerNow(PadInput.BUTTON.Up))
+        PadInput.GetTriggerNow(PadInput.TriggerUp))
         {
             MoveCursorFocus(-1);
         }
         else if (Input.GetKeyDown(KeyCode.DownArrow) ||
         Input.GetKeyDown(KeyCode.S) ||
-        PadInput.GetTriggerNow(PadInput.BUTTON.Down))
+        PadInput.GetTriggerNow(PadInput.TriggerDown))
         {
             MoveCursorFocus(1);
         }
@@ -286,7 +286,7 @@ public class PausePopup : BasePopup
                 // load is requested, inside the loading view callback.
                 loadingView.Show(() =>
                 {
-                    if(GameValues.Instance.gameMode == GameValues.GameMode.Normal)
+                    if(GameValues.Instance.gameMode == AppDefine.GameMode.StageMode)
                         SceneLoader.LoadScene(AppDefine.Scenes.StageSelect, true);
                     else
                         SceneLoader.LoadScene(AppDefine.Scenes.ChallengeMode, true);

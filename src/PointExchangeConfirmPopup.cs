@@ -43,17 +43,17 @@ public class PointExchangeConfirmPopup : BasePopup {
 
         // Pad B, Return and Space confirm, while pad A and Escape cancel; the branches are
         // exclusive, so only one action runs per frame.
-        if(PadInput.GetTriggerNow(PadInput.ButtonCode.B) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
+        if(PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
             InputDecide();
         }
-         else if(PadInput.GetTriggerNow(PadInput.ButtonCode.A) || Input.GetKeyDown(KeyCode.Escape)) {
+         else if(PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Escape)) {
             btnBack.CallEventAction(); 
             Res.Play(Res.SE.Cancel);
         }
-        else if(PadInput.GetTriggerNow(PadInput.ButtonCode.LU) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
+        else if(PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
             ChangeFocus();
         }
-        else if(PadInput.GetTriggerNow(PadInput.ButtonCode.LD) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
+        else if(PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
             ChangeFocus();
         }
     } 

@@ -184,16 +184,16 @@ public class PointExchangePopup: BasePopup {
             btnCursor.Hide();
         }
 
-        if (PadInput.GetTriggerNow(PadInput.ButtonCode.B) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
             InputDecide();
-        } else if (PadInput.GetTriggerNow(PadInput.ButtonCode.LR) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D)) {
+        } else if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D)) {
             InputNodeRight();
 
-        } else if (PadInput.GetTriggerNow(PadInput.ButtonCode.LL) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A)) {
+        } else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A)) {
             InputNodeLeft();
-        } else if (PadInput.GetTriggerNow(PadInput.ButtonCode.LU) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
+        } else if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
             InputNodeUp();
-        } else if (PadInput.GetTriggerNow(PadInput.ButtonCode.LD) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
+        } else if (PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
             InputNodeDown();
         }
     }

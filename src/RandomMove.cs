@@ -118,7 +118,7 @@ public class RandomMove : MonoBehaviour
     {
         if (this.pointLeft == null)
         {
-            var findPointObj = this.FindChildComponent<Transform>(this.transform, "pointLeft");
+            var findPointObj = this.FindChildComponent<Transform>("pointLeft");
             if (findPointObj == null)
             {
                 var newGobj = new GameObject("pointLeft");
@@ -132,7 +132,7 @@ public class RandomMove : MonoBehaviour
         }
         if (this.pointRight == null)
         {
-            var findPointObj = this.FindChildComponent<Transform>(this.transform, "pointRight");
+            var findPointObj = this.FindChildComponent<Transform>("pointRight");
             if (findPointObj == null)
             {
                 var newGobj = new GameObject("pointRight");
@@ -156,7 +156,7 @@ public class RandomMove : MonoBehaviour
     {
         if (this.pointLeft == null)
         {
-            this.pointLeft = this.FindChildComponent<Transform>(this.transform, "pointLeft");
+            this.pointLeft = this.FindChildComponent<Transform>("pointLeft");
             if (this.pointLeft == null)
             {
                 return;
@@ -168,7 +168,7 @@ public class RandomMove : MonoBehaviour
 
         if (this.pointRight == null)
         {
-            this.pointRight = this.FindChildComponent<Transform>(this.transform, "pointRight");
+            this.pointRight = this.FindChildComponent<Transform>("pointRight");
             if (this.pointRight == null)
             {
                 return;

@@ -217,7 +217,7 @@ public class RankPopup : BasePopup {
         }
 
         // ランキングのスクロール
-        if (PadInput.GetTriggerNow(PadInput.E_Button.UP) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
+        if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
         {
             // Nothing to scroll while the list is empty.
             if (0 >= m_RankCount)
@@ -230,7 +230,7 @@ public class RankPopup : BasePopup {
             }
             ScrollUp();
         }
-        else if (PadInput.GetTrigger(PadInput.E_Button.DOWN) || Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S))
+        else if (PadInput.GetTrigger(PadInput.TriggerDown) || Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S))
         {
             if (0 >= m_RankCount)
             {
@@ -244,13 +244,13 @@ public class RankPopup : BasePopup {
         }
         // ステージ切り替え
         // 前のステージ
-        else if (PadInput.GetTriggerNow( PadInput.E_Button.LEFT) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+        else if (PadInput.GetTriggerNow( PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
         {
             OnSelectPrevious(btnPreview);
             Res.Play(Res.SE.Decide);
         }
         // 次のステージ
-        else if (PadInput.GetTriggerNow(PadInput.E_Button.RIGHT) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
         {
             OnSelectNext(btnNext);
             Res.Play(Res.SE.Decide);
@@ -382,7 +382,7 @@ public class RankPopup : BasePopup {
     private void SetPage(int stageIndex)
     {
         var gameMode = this.m_GameMode;
-        if (gameMode == AppDefine.GameMode.CampaignMode)
+        if (gameMode == AppDefine.GameMode.StageMode)
         {
             // Campaign pages wrap over indices 0 to 5, the six stages of a character.
             stageIndex = ZalneLia.Foundation.Math.ZLMath.IndexOperation(stageIndex, 5);

@@ -246,7 +246,7 @@ public static class Res
                 path += "_right";
                 break;
             // All, and any unlisted goal type, use the plain exit_open image.
-            case Goal.GoalType.All:
+            case Goal.GoalType.Normal:
                 break;
             default:
                 break;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ZalneLia.Foundation;
+using ZalneLia.Extension.UIComponent;
 
 public class ResumeCheckDialog : BasePopup {
 	/// <summary>
@@ -72,21 +73,21 @@ public class ResumeCheckDialog : BasePopup {
 
 		// Left moves focus from Yes to No and right from No to Yes, so Yes sits on the right;
 		// other states ignore the press.
-		if (PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Left)) {
+		if (PadInput.GetTriggerNow(PadInput.TriggerLeft)) {
 			if(btnYes.HasFocus) {
 				SetUnFocusButton(btnYes);
 				SetFocusButton(btnNo);
 			}
 			return;
 		}
-		if (PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Right)) {
+		if (PadInput.GetTriggerNow(PadInput.TriggerRight)) {
 			if(btnNo.HasFocus) {
 				SetUnFocusButton(btnNo);
 				SetFocusButton(btnYes);			
 			}
 			return;
 		}
-		if (PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Circle)) {
+		if (PadInput.GetTriggerNow(PadInput.TriggerButtonA)) {
 			DecideFocusedMenu();
 			return;
 		}

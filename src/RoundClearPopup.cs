@@ -60,7 +60,7 @@ public class RoundClearPopup : BasePopup
 
         if (Input.GetKeyDown(KeyCode.Return) ||
             Input.GetKeyDown(KeyCode.Space) ||
-            PadInput.GetTriggerNow(PadInput.BUTTON.A))
+            PadInput.GetTriggerNow(PadInput.TriggerButtonA))
         {
             DecideFocusedStage();
         }
@@ -69,10 +69,10 @@ public class RoundClearPopup : BasePopup
                 Input.GetKeyDown(KeyCode.DownArrow) ||
                 Input.GetKeyDown(KeyCode.RightArrow) ||
                 Input.GetKeyDown(KeyCode.LeftArrow) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Up) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Right) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Left) ||
-                PadInput.GetTriggerNow(PadInput.BUTTON.Down))
+                PadInput.GetTriggerNow(PadInput.TriggerUp) ||
+                PadInput.GetTriggerNow(PadInput.TriggerRight) ||
+                PadInput.GetTriggerNow(PadInput.TriggerLeft) ||
+                PadInput.GetTriggerNow(PadInput.TriggerDown))
                 )
         {
             OnEnterFocus(btnNextRound);

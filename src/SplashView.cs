@@ -32,7 +32,7 @@ public class SplashView : BaseView {
 	private void Update() {
 		// 表示後、キーが押されたらタイトルへ遷移
 		if (m_NoticeShowed) {
-			if(Input.GetMouseButtonDown(0) || customInput.IsKeyDown(InputDef.ActType.Decide) || PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Circle)) {
+			if(Input.GetMouseButtonDown(0) || customInput.IsKeyDown(InputDef.ActType.Decide) || PadInput.GetTriggerNow(PadInput.TriggerButtonA)) {
 				// The scene can also be loaded by the fade-out timer, so pressing a key during the
 				// fade-out may load the title twice.
 				SceneLoader.LoadScene(AppDefine.Scenes.Title);

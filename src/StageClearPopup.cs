@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ZalneLia.Foundation;
+using ZalneLia.Extension.UIComponent;
 
 /// <summary>
 /// ワールドクリア表示ポップアップ
@@ -78,17 +79,17 @@ public class StageClearPopup : BasePopup {
 		}
 
 		// ゲームパッド入力で決定ボタンを押した
-		if(PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Circle) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
+		if(PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
 			DecideFocusedStage();
 			return;
 		}
 		// ゲームパッド入力で上ボタンを押した
-		if(PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Up) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
+		if(PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W)) {
 			MoveCursorFocus(-1);
 			return;
 		}
 		// ゲームパッド入力で下ボタンを押した
-		if(PadInput.GetTriggerNow((int)PadInput.TriggerType.Push_Down) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
+		if(PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S)) {
 			MoveCursorFocus(1);
 			return;
 		}

@@ -91,7 +91,7 @@ public class StageModel : SingletonBase<StageModel>
         for (int i = 0; i < mLst.Count; i++)
         {
             // Only locked stages are examined; unlocked or cleared ones keep their state.
-            if (tCache.Find(mLst[i].stage_id).Value.playState != DBTStage.PlayState.Block)
+            if (tCache.Find(mLst[i].stage_id).Value.playState != DBTStage.PlayState.Lock)
                 continue;
 
             // A stage whose condition stage has no save record stays locked.
@@ -122,7 +122,7 @@ public class StageModel : SingletonBase<StageModel>
                 DBTStage? tStage = tCache.Find(list[i].stage_id);
                 // Missing or locked records are unlocked; anything at Unlock or beyond is left as
                 // is.
-                if (tStage.HasValue && tStage.Value.playState != DBTStage.PlayState.Block)
+                if (tStage.HasValue && tStage.Value.playState != DBTStage.PlayState.Lock)
                 {
                     //すでに解放済みなら処理終了
                     continue;
@@ -146,7 +146,7 @@ public class StageModel : SingletonBase<StageModel>
         DBTStage param = new DBTStage();
         param.stage_id = mLevelData.Value.stage_id;
         // New records start locked with all other fields at their defaults.
-        param.stage_state = (int)DBTStage.PlayState.Block;
+        param.stage_state = (int)DBTStage.PlayState.Lock;
         m_DBTStageCache.Upsert(param);
     }
 
@@ -160,7 +160,7 @@ public class StageModel : SingletonBase<StageModel>
         DBTStage? tStageData = SingletonBase<DBModel>.Instance.dbtStageCache.Find(stageID);
         // The state values are compared numerically, so Clear must stay ordered at or above Unlock
         // for cleared stages to be kept.
-        if (tStageData.HasValue && tStageData.Value.stage_state >= ((int)DBTStage.PlayState.Unlock))
+        if (tStageData.HasValue && tStageData.Value.stage_state >= ((int)DBTStage.PlayState.New))
         {
             return;
         }
@@ -170,7 +170,7 @@ public class StageModel : SingletonBase<StageModel>
 
         DBTStage param = new DBTStage();
         param.stage_id = current_stage_master_data.stage_id;
-        param.stage_state = ((int)DBTStage.PlayState.Unlock);
+        param.stage_state = ((int)DBTStage.PlayState.New);
         param.high_score = 0;
         param.best_time = 0.0f;
         param.mission_state = 0;

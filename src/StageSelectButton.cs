@@ -149,7 +149,7 @@ public class StageSelectButton : IndexButton
 			// The mission sprite is reset only when no mission is done; any other mission state
 			// keeps the sprite already assigned, for example by SetChallengeModeContent after this
 			// call.
-			if(stageData.Value.missionState == DBTStage.MissionState.None)
+			if(stageData.Value.missionState == DBTStage.MissionState.NotAchieved)
 			{
 				imgMissionClearIcon.sprite = sprMissionNotClear;
             	imgMissionClearIcon.SetNativeSize();

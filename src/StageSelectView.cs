@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityCustomUIPackage;
 using ZalneLia.Foundation;
 using ZalneLia.Foundation.Math;
 using ZalneLia.Extension.UIComponent;
@@ -529,7 +528,7 @@ public class StageSelectView: BaseView
 
         // Only one action runs per frame; each branch returns, so earlier checks take priority
         // over later ones.
-        if (PadInput.GetTriggerNow(PadInput.PadButton.BUTTON_B)
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonB)
             || Input.GetKeyDown(KeyCode.Escape))// エスケープキー入力検知
         {
             LoadTitleScene();
@@ -537,7 +536,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.BUTTON_X)
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonX)
             || Input.GetKeyDown(KeyCode.R))
         {
             ShowRankingPopup();
@@ -545,7 +544,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.BUTTON_A)
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA)
             || Input.GetKeyDown(KeyCode.Return)
             || Input.GetKeyDown(KeyCode.Space)
             )
@@ -558,8 +557,8 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L1)
-            || PadInput.GetTriggerNow(PadInput.PadButton.R1)
+        if (PadInput.GetTriggerNow(PadInput.TriggerShiftLeft)
+            || PadInput.GetTriggerNow(PadInput.TriggerShiftRight)
             || Input.GetKeyDown(KeyCode.E)
             )
         {
@@ -567,8 +566,8 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L2)
-            || PadInput.GetTriggerNow(PadInput.PadButton.R2)
+        if (PadInput.GetTriggerNow(PadInput.TriggerLeftTrigger)
+            || PadInput.GetTriggerNow(PadInput.TriggerRightTrigger)
             || Input.GetKeyDown(KeyCode.Q)
             )
         {
@@ -576,7 +575,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L_LEFT)
+        if (PadInput.GetTriggerNow(PadInput.TriggerLeft)
             || Input.GetKeyDown(KeyCode.LeftArrow)
             || Input.GetKeyDown(KeyCode.A)
             )
@@ -587,7 +586,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L_RIGHT)
+        if (PadInput.GetTriggerNow(PadInput.TriggerRight)
             || Input.GetKeyDown(KeyCode.RightArrow)
             || Input.GetKeyDown(KeyCode.D)
             )
@@ -598,7 +597,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L_UP)
+        if (PadInput.GetTriggerNow(PadInput.TriggerUp)
             || Input.GetKeyDown(KeyCode.UpArrow)
             || Input.GetKeyDown(KeyCode.W)
             )
@@ -607,7 +606,7 @@ public class StageSelectView: BaseView
             return;
         }
 
-        if (PadInput.GetTriggerNow(PadInput.PadButton.L_DOWN)
+        if (PadInput.GetTriggerNow(PadInput.TriggerDown)
             || Input.GetKeyDown(KeyCode.DownArrow)
             || Input.GetKeyDown(KeyCode.S)
             )
@@ -708,7 +707,7 @@ public class StageSelectView: BaseView
 
         if(!SoundManager.Instance.IsPlayingBGMClip(Res.BGM.Title))
         {
-            Res.Play(Res.BGM.Title, isSound: true);
+            Res.Play(Res.BGM.Title, isLoop: true);
         }
 
         if (!InputManager.Instance.IsIuputMouse)

@@ -60,7 +60,7 @@ public static class SteamDef
             return;
 
         SteamManager.Instance.UnlockAchievement(achieveID.ToKey());
-        ZLDebug.Log("To Unlock Achievement:" + achieveID.ToKey().Color(Color.cyan));
+        Debug.Log("To Unlock Achievement:" + achieveID.ToKey().Color(Color.cyan));
     }
 
     /// <summary>ランキングの数</summary>
@@ -112,7 +112,7 @@ public static class SteamDef
     /// <summary>ランキングのIndexを取得</summary>
     public static int GetLeaderboardIndex(AppDefine.GameMode mode, CharacterDef.Chara charaType, int stageIndex)
     {
-        if (mode == AppDefine.GameMode.STAGE)
+        if (mode == AppDefine.GameMode.StageMode)
         {
             // The inverse of GetLeaderboardNameByIndex: character times six plus the zero-based
             // stage.

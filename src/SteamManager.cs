@@ -258,7 +258,7 @@ public class SteamManager : MonoBehaviour
         if (!Initialized)
             return;
 
-        ZLDebug.Log("Call Show Store Link:AppID -> " + appID.ToString() + ". flag -> " + flag.ToString());
+        Debug.Log("Call Show Store Link:AppID -> " + appID.ToString() + ". flag -> " + flag.ToString());
         SteamFriends.ActivateGameOverlayToStore((AppId_t)appID, flag);
     }
 

@@ -74,7 +74,7 @@ public class SysconfPopup : BasePopup
         this.volumeSliderSE.value = appData.saveData.sysConfData.volumeSE;
         this.volumeSliderVoice.value = appData.saveData.sysConfData.volumeVoice;
 
-        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.Full : Res.Str.Window;
+        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.FullScreen : Res.Str.Windowed;
         lblScreenMode.text = Res.ToText(screenTxt, 0);
 
         lblLanguageName.text = Res.ToText(Res.Str.LanguageNameEn, (int)appData.saveData.sysConfData.language);
@@ -351,7 +351,7 @@ public class SysconfPopup : BasePopup
     {
         appData.saveData.sysConfData.isFullScreen = !appData.saveData.sysConfData.isFullScreen;
 
-        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.Full : Res.Str.Window;
+        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.FullScreen : Res.Str.Windowed;
         lblScreenMode.text = Res.ToText(screenTxt, 0);
 
         // Reapplies the stored resolution along with the new mode.
@@ -362,7 +362,7 @@ public class SysconfPopup : BasePopup
     {
         appData.saveData.sysConfData.isFullScreen = !appData.saveData.sysConfData.isFullScreen;
 
-        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.Full : Res.Str.Window;
+        Res.Str screenTxt = appData.saveData.sysConfData.isFullScreen ? Res.Str.FullScreen : Res.Str.Windowed;
         lblScreenMode.text = Res.ToText(screenTxt, 0);
 
         ScreenManager.SetScreenResolution(appData.saveData.sysConfData.resolution, appData.saveData.sysConfData.isFullScreen);

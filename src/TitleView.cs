@@ -131,7 +131,7 @@ public class TitleView : BaseView
         // straight to waiting for the click.
         if (SceneLoader.IsExist)
         {
-            if (SceneLoader.Instance.PrevScene == AppDefine.Scenes.Dummy)
+            if (SceneLoader.Instance.PrevScene == AppDefine.Scenes.Splash)
             {
                 // ダミーシーンからの遷移の場合、ダミーシーンが終わるまで遷移しない
                 SceneLoader.SetFadeOutFlag(() =>
@@ -186,8 +186,8 @@ public class TitleView : BaseView
         // Any one of mouse release, pad SELECT or START, Return or Space leaves the splash. The
         // loop checks once per frame.
         while (!Input.GetMouseButtonUp(0) && 
-               !PadInput.GetTriggerNow(PadDef.KEY_CODE.SELECT) && 
-               !PadInput.GetTriggerNow(PadDef.KEY_CODE.START) && 
+               !PadInput.GetTriggerNow(PadInput.TriggerButtonSelect) && 
+               !PadInput.GetTriggerNow(PadInput.TriggerMenu) && 
                !Input.GetKeyDown(KeyCode.Return) && 
                !Input.GetKeyDown(KeyCode.Space))
         {
@@ -235,8 +235,8 @@ public class TitleView : BaseView
             case ViewStep.SelectSubMenu:
             // There are only two sub-menu buttons, so up and down both just switch between them.
             // With no focus yet, the next focus is the challenge button.
-            if (PadInput.GetTriggerNow(PadDef.KEY_CODE.UP) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W) ||
-                PadInput.GetTriggerNow(PadDef.KEY_CODE.DOWN) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))
+            if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W) ||
+                PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))
             {
                 if (m_FocusedMenuBtn == null || m_FocusedMenuBtn == btnStageMode) {
                     m_FocusedMenuBtn = btnChallengeMode;
@@ -251,7 +251,7 @@ public class TitleView : BaseView
                 OnEnterMenuFocus(m_FocusedMenuBtn);
                 Res.Play(Res.SE.MouseOver);
             }
-            else if (PadInput.GetTriggerNow(PadDef.KEY_CODE.START) || Input.GetKeyDown(KeyCode.Return))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerMenu) || Input.GetKeyDown(KeyCode.Return))
             {
                 // Yボタンまたは決定キーでメニュー実行
                 if (m_FocusedMenuBtn == btnStageMode)
@@ -265,7 +265,7 @@ public class TitleView : BaseView
                     Res.Play(Res.SE.Decide);
                 }
             }
-            else if (PadInput.GetTriggerNow(PadDef.KEY_CODE.X) || Input.GetKeyDown(KeyCode.Escape))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerButtonX) || Input.GetKeyDown(KeyCode.Escape))
             {
                 OnClickCloseSubMenu();
                 Res.Play(Res.SE.Cancel);
@@ -276,21 +276,21 @@ public class TitleView : BaseView
             {
                 // Left and right only move along the bottom row. m_SelectYIndex is never changed
                 // in this class, so it stays at Bottom.
-                if (PadInput.GetTriggerNow(PadDef.KEY_CODE.RIGHT) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+                if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
                 {
                     if (m_SelectYIndex == (int)YFocus.Bottom)
                     {
                         MoveCursorFocus(1);
                     }
                 }
-                else if (PadInput.GetTriggerNow(PadDef.KEY_CODE.LEFT) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+                else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
                 {
                     if (m_SelectYIndex == (int)YFocus.Bottom)
                     {
                         MoveCursorFocus(-1);
                     }
                 }
-                else if (PadInput.GetTriggerNow(PadDef.KEY_CODE.START) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+                else if (PadInput.GetTriggerNow(PadInput.TriggerMenu) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
                 {
                     DecideFocusedMenu();
                 }
@@ -637,7 +637,7 @@ public class TitleView : BaseView
             // it.
             charaList.Add(targetChara);
             
-            if (++targetChara == CharacterDef.Chara.Max) break;
+            if (++targetChara == CharacterDef.Chara.Count) break;
         }
 
         // Random.Range with int arguments excludes the upper bound, so randId stays in 0..Count-1.

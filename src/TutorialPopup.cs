@@ -99,7 +99,7 @@ public class TutorialPopup : BasePopup
     {
         // Confirm is checked first, so it closes the popup even when a scroll key is pressed in
         // the same frame.
-        if (UnityEngine.Input.GetKeyDown(KeyCode.Return) || UnityEngine.Input.GetKeyDown(KeyCode.Space) || PadInput.GetTriggerNow(PadInput.Abutton))
+        if (UnityEngine.Input.GetKeyDown(KeyCode.Return) || UnityEngine.Input.GetKeyDown(KeyCode.Space) || PadInput.GetTriggerNow(PadInput.TriggerButtonA))
         {
             Res.Play(Res.SE.Decide);
             OnClickOK(null);
@@ -108,14 +108,14 @@ public class TutorialPopup : BasePopup
 
         // Left and right only move focus to OK, because the popup has no other button to move
         // between.
-        if (UnityEngine.Input.GetKeyDown(KeyCode.LeftArrow) || UnityEngine.Input.GetKeyDown(KeyCode.RightArrow) || PadInput.GetTriggerNow(PadInput.left) || PadInput.GetTriggerNow(PadInput.right))
+        if (UnityEngine.Input.GetKeyDown(KeyCode.LeftArrow) || UnityEngine.Input.GetKeyDown(KeyCode.RightArrow) || PadInput.GetTriggerNow(PadInput.TriggerLeft) || PadInput.GetTriggerNow(PadInput.TriggerRight))
         {
             OnEnterFocus(btnOK);
             Res.Play(Res.SE.MouseOver);
             return;
         }
 
-        if (UnityEngine.Input.GetKeyDown(KeyCode.UpArrow) || UnityEngine.Input.GetKeyDown(KeyCode.W) || PadInput.GetTriggerNow(PadInput.up))
+        if (UnityEngine.Input.GetKeyDown(KeyCode.UpArrow) || UnityEngine.Input.GetKeyDown(KeyCode.W) || PadInput.GetTriggerNow(PadInput.TriggerUp))
         {
             ScrollUp();
             // A scrollbar value of 1 means the top, and 0 means the end; reaching either gives the
@@ -130,7 +130,7 @@ public class TutorialPopup : BasePopup
             return;
         }
 
-        if (UnityEngine.Input.GetKeyDown(KeyCode.DownArrow) || UnityEngine.Input.GetKeyDown(KeyCode.S) || PadInput.GetTriggerNow(PadInput.down))
+        if (UnityEngine.Input.GetKeyDown(KeyCode.DownArrow) || UnityEngine.Input.GetKeyDown(KeyCode.S) || PadInput.GetTriggerNow(PadInput.TriggerDown))
         {
             ScrollDown();
             if (scrollTutorial.verticalScrollbar.value <= 0f)
@@ -144,7 +144,7 @@ public class TutorialPopup : BasePopup
         }
 
         /// 長押し
-        if (UnityEngine.Input.GetKey(KeyCode.UpArrow) || UnityEngine.Input.GetKey(KeyCode.W) || PadInput.GetTrigger(PadInput.up))
+        if (UnityEngine.Input.GetKey(KeyCode.UpArrow) || UnityEngine.Input.GetKey(KeyCode.W) || PadInput.GetTrigger(PadInput.TriggerUp))
         {
             if (!IsLongPressStart()) return;  //定められた長押し判定開始時間経過前リピートさせないので以下を実行しない。
             if (!IsLongPress()) return; //定められたインターバル間隔にならないのでリピートさせないので以下を実行しない。
@@ -164,7 +164,7 @@ public class TutorialPopup : BasePopup
             return;
         }
 
-        if (UnityEngine.Input.GetKey(KeyCode.DownArrow) || UnityEngine.Input.GetKey(KeyCode.S) || PadInput.GetTrigger(PadInput.down))
+        if (UnityEngine.Input.GetKey(KeyCode.DownArrow) || UnityEngine.Input.GetKey(KeyCode.S) || PadInput.GetTrigger(PadInput.TriggerDown))
         {
             if (!IsLongPressStart()) return;  //定められた長押し判定開始時間経過前リピートさせないので以下を実行しない。
             if (!IsLongPress()) return; //定められたインターバル間隔にならないのでリピートさせないので以下を実行しない。

@@ -57,11 +57,11 @@ public static class UAEventSender
         // without reporting anything.
         int isEnabled = ENABLE;
 
-        ZLDebug.Log("EventName:" + (eventName).Color(Color.magenta));
-        ZLDebug.Log("eventKey:" + (eventKey).Color(Color.yellow));
+        Debug.Log("EventName:" + (eventName).Color(Color.magenta));
+        Debug.Log("eventKey:" + (eventKey).Color(Color.yellow));
 
         if (isEnabled != ENABLE) {
-            ZLDebug.Log (("Not Send Unity Analytics Event.").Color (Color.cyan));
+            Debug.Log (("Not Send Unity Analytics Event.").Color (Color.cyan));
             return;
         }
 
@@ -71,6 +71,6 @@ public static class UAEventSender
         eventValues.Add(eventKey, 1);
         AnalyticsResult res = Analytics.CustomEvent(s, eventValues);
 
-        ZLDebug.Log(("res = :" + res).Color(Color.cyan));
+        Debug.Log(("res = :" + res).Color(Color.cyan));
     }
 }

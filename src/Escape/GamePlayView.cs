@@ -1145,7 +1145,7 @@ namespace Escape
             CheckCharaStageAllClear(chara);
 
             // 全キャラのステージを全て解除されているか確認.
-            for(CharacterDef.Chara tempChara = CharacterDef.Chara.Kanon ; tempChara < CharacterDef.Chara.End ; tempChara ++) {
+            for(CharacterDef.Chara tempChara = CharacterDef.Chara.Kanon ; tempChara < CharacterDef.Chara.Count ; tempChara ++) {
                 if (!CheckCharaStageAllClear(tempChara)) {
                     // ひとつでもクリアしていないか解除されていないステージがあると判定を終了.
                     return;
@@ -1181,7 +1181,7 @@ namespace Escape
             }
 
             // キャラクターのステージをすべてクリアしていたら達成.
-            var key = SteamDef.ToKey(SteamDef.AchievementID.AllStageClear_Kanon + (int)charaType);
+            var key = SteamDef.ToKey(SteamDef.AchievementID.KanonStageAllClear + (int)charaType);
             if (!achievement.IsUnlocked(key)) {
                 achievement.Unlock(key);
             }

@@ -124,7 +124,7 @@ namespace ZalneLia.Foundation {
 				}
 			}
 			catch (System.Exception ex) {
-				ZLDebug.Log ("ZLData.Close()" + ex.ToString());
+				Debug.Log ("ZLData.Close()" + ex.ToString());
 			}
 		}
 		#endregion

@@ -20,7 +20,7 @@ namespace ZalneLia.Foundation {
 				retdata = new ZLData(Resources.Load<TextAsset>(filename).bytes);
 			}
 			catch (System.Exception ex) {
-				ZLDebug.Log("Util.ReadRes:" + ex.ToString());
+				Debug.Log("Util.ReadRes:" + ex.ToString());
 				return null;
 			}
 			return retdata;
@@ -46,7 +46,7 @@ namespace ZalneLia.Foundation {
 				return true;
 			}
 			catch (System.Exception ex) {
-				ZLDebug.Log("Util.IsExistFileInRes:" + ex.ToString());
+				Debug.Log("Util.IsExistFileInRes:" + ex.ToString());
 			}
 			return false;
 		}
@@ -80,7 +80,7 @@ namespace ZalneLia.Foundation {
 			try {
 				Directory.CreateDirectory (dataPath + directoryName);
 			} catch (Exception ex) {
-				ZLDebug.LogError ("ZLUtil Create DirectoryFailed:\n" + ex.ToString ());
+				Debug.LogError ("ZLUtil Create DirectoryFailed:\n" + ex.ToString ());
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace ZalneLia.Foundation {
 				}
 			}
 			catch (System.Exception ex) {
-				ZLDebug.Log("Util.readFile" + ex.ToString());
+				Debug.Log("Util.readFile" + ex.ToString());
 				return null;
 			}
 			return retdata;
@@ -141,7 +141,7 @@ namespace ZalneLia.Foundation {
 				}
 			}
 			catch (System.Exception ex) {
-				ZLDebug.Log("Util.writeFile" + ex.ToString());
+				Debug.Log("Util.writeFile" + ex.ToString());
 				return false;
 			}
 			return true;

@@ -129,7 +129,7 @@ namespace ZalneLia.Steamworks
 		{
 			if ((pResult.m_bLeaderboardFound == 0) | bIOFailure)
 			{
-				ZLDebug.Log(string.Format("There No Match Leaderboard"));
+				Debug.Log(string.Format("There No Match Leaderboard"));
 
 				return;
 			}
@@ -144,7 +144,7 @@ namespace ZalneLia.Steamworks
 			// LeaderBoard_t값을 대입시킨다.
 			leaderboards[SteamDef.GetLeaderboardIndexByName(name)] = pResult.m_hSteamLeaderboard;
 
-			ZLDebug.Log("LeaderboardName => " + name);
+			Debug.Log("LeaderboardName => " + name);
 		}
 
 		// 리더보드 정보 가져오기
@@ -178,7 +178,7 @@ namespace ZalneLia.Steamworks
 		void OnLeaderboardScoresDownloaded(LeaderboardScoresDownloaded_t scores, bool bIOFailure)
 		{
 			if (bIOFailure)
-				ZLDebug.LogError("OnLeaderboardScoresDownloaded:bIOFailure.");
+				Debug.LogError("OnLeaderboardScoresDownloaded:bIOFailure.");
 
 			// 받아온 값을 이벤트 형식으로 넘겨준다.
 			if (delegateOnScoreDownloaded != null)
@@ -246,10 +246,10 @@ namespace ZalneLia.Steamworks
 		{
 			String name = SteamUserStats.GetLeaderboardName(result.m_hSteamLeaderboard);
 			if (result.m_bSuccess != 1)
-				ZLDebug.LogError("Score Post Fail:" + result.m_bSuccess);
+				Debug.LogError("Score Post Fail:" + result.m_bSuccess);
 
 			if (result.m_bScoreChanged != 0)
-				ZLDebug.Log(name + ". Score Has been Changed." + result.m_nScore);
+				Debug.Log(name + ". Score Has been Changed." + result.m_nScore);
 
 			// This is set even when the upload failed, so the batch moves on to the next score.
 			isCurrentScorePosted = true;

@@ -80,7 +80,7 @@ namespace ZalneLia.Steamworks
 			int imageSize = (int)(width * height) * 4;
 			if (imageSize == 0)
 			{
-				ZLDebug.Log("GetAvatarTexture Failed.");
+				Debug.Log("GetAvatarTexture Failed.");
 				return null;
 			}
 

@@ -1,4 +1,3 @@
-using ZalneLia.Utility;
 
 namespace ZalneLia.Extension.UIComponent
 {

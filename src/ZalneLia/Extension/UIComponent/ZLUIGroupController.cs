@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZalneLia.Utility;
 
 namespace ZalneLia.Extension.UIComponent
 {
