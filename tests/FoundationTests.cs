@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using ZalneLia.Extension.UIComponent;
+using ZalneLia.Foundation;
+using Xunit;
+
+public class FoundationTests : EngineTest
+{
+    public class Handler : MonoBehaviour
+    {
+        public readonly List<ZLReactor> clicks = new List<ZLReactor>();
+        public void OnClickButton(ZLReactor sender) { clicks.Add(sender); }
+    }
+
+    public class ChoiceView : ZLView
+    {
+        public void Choose(int action)
+        {
+            selectedAction = action;
+            Hide();
+        }
+    }
+
+    static ZLUIButton MakeButton(out Handler handler)
+    {
+        var button = new GameObject("Button").AddComponent<ZLUIButton>();
+        handler = new GameObject("Handler").AddComponent<Handler>();
+        button.SetActionMethod(handler, "OnClickButton");
+        EngineHost.RunFrames(1);
+        return button;
+    }
+
+    [Fact]
+    public void ButtonCallsItsHandlerOnceTheReactionTimeHasPassedAfterAClick()
+    {
+        Handler handler;
+        var button = MakeButton(out handler);
+
+        button.OnPointerDown(new PointerEventData());
+        button.OnPointerUp(new PointerEventData());
+        Assert.True(button.IsReactNow);
+        Assert.Empty(handler.clicks);
+
+        EngineHost.RunUntil(() => handler.clicks.Count > 0, 120);
+
+        Assert.Equal(new ZLReactor[] { button }, handler.clicks);
+        Assert.True(Time.unscaledTime >= button.ReactionTime);
+        Assert.False(button.IsReactNow);
+    }
+
+    [Fact]
+    public void ButtonLeftBetweenDownAndUpDoesNotCallItsHandler()
+    {
+        Handler handler;
+        var button = MakeButton(out handler);
+
+        button.OnPointerDown(new PointerEventData());
+        button.OnPointerExit(new PointerEventData());
+        button.OnPointerUp(new PointerEventData());
+        EngineHost.RunSeconds(1f);
+
+        Assert.Empty(handler.clicks);
+        Assert.False(button.IsReactNow);
+    }
+
+    [Fact]
+    public void ShowChildViewAndHideHandTheCloseDelegateTheViewAndItsAction()
+    {
+        var parent = new GameObject("Parent").AddComponent<ZLView>();
+        var child = new GameObject("Child").AddComponent<ChoiceView>();
+        child.gameObject.SetActive(false);
+        ZLView closed = null;
+        int action = 0;
+
+        parent.ShowChildView(child, (view, act) => { closed = view; action = act; });
+        Assert.True(child.gameObject.activeSelf);
+        Assert.Same(child, parent.ChildView);
+        Assert.Same(parent, child.parentView);
+
+        child.Choose(2);
+
+        Assert.Same(child, closed);
+        Assert.Equal(2, action);
+        Assert.False(child.gameObject.activeSelf);
+        Assert.Null(parent.ChildView);
+    }
+
+    [Fact]
+    public void SingletonBehaviourKeepsOneInstanceAndRemovesASecond()
+    {
+        var first = GameValues.Instance;
+        var second = new GameObject("Another").AddComponent<GameValues>();
+        EngineHost.RunFrames(1);
+
+        Assert.Same(first, GameValues.Instance);
+        Assert.True(second == null);
+        Assert.Single(Object.FindObjectsOfType<GameValues>());
+    }
+
+    [Fact]
+    public void SteamManagersLicenceCheckQuitsTheGameAndLeavesSteamUninitialised()
+    {
+        EngineHost.RunInitializeMethods(typeof(SteamManager).Assembly);
+
+        Assert.False(SteamManager.Initialized);
+        Assert.True(EngineHost.QuitRequested);
+        Assert.Equal("", SteamManager.Instance.GetMyName());
+    }
+}
