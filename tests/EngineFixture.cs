@@ -17,3 +17,13 @@ public abstract class EngineTest : IDisposable
         EngineHost.Reset();
     }
 }
+
+/// <summary>Runs a coroutine of the game's code on the frame loop, as a view does.</summary>
+public class CoroutineRunner : MonoBehaviour
+{
+    public static void Run(System.Collections.IEnumerator routine, Func<bool> done)
+    {
+        new GameObject("Runner").AddComponent<CoroutineRunner>().StartCoroutine(routine);
+        Assert.True(EngineHost.RunUntil(done, 600));
+    }
+}
