@@ -1,11 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// Owns the 20x20 tile grid: slides, board flip, group clearing and the win check, reporting moves
-/// and the win through the public actions.
+/// Owns the 20x20 tile grid: slides, board flip, group clearing and the win check, reporting moves,
+/// the score, and the win through the public actions.
 /// </summary>
 public class SlideSameCore : MonoBehaviour
 {
@@ -318,6 +319,8 @@ public class SlideSameCore : MonoBehaviour
 	{
 		m_DeleteBlockList.Add(selectBlock);
 		ExplorChainDelete(selectBlock);
+		// The list can hold a tile more than once, so each tile is counted once.
+		onAddScore(m_DeleteBlockList.Distinct().Count());
 		// Cells are emptied before gravity runs so the falling tiles fill the holes.
 		for (int i = 0; i < m_DeleteBlockList.Count; i++)
 		{

@@ -12,7 +12,7 @@ public abstract class EngineTest : IDisposable
         EngineHost.Reset();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         EngineHost.Reset();
     }

@@ -1514,7 +1514,7 @@ namespace Escape
                                     piston.ChangePiston(false);
                                     break;
                                 }
-                                else if (i == 0)
+                                else if (i == m_MaxCol - 1)
                                 {
                                     piston.ChangePiston(false);
                                     break;
@@ -1559,7 +1559,7 @@ namespace Escape
                                     piston.ChangePiston(false);
                                     break;
                                 }
-                                else if (i == 0)
+                                else if (i == m_MaxRow - 1)
                                 {
                                     piston.ChangePiston(false);
                                     break;
