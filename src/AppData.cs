@@ -59,7 +59,7 @@ public class AppData : ZLSingletonBehaviour<AppData>
         }
 
         // ロードする。
-        var data = ZLUtil.ReadFile(filePath).ToString();
+        var data = ZLUtil.ReadFile(filePath)?.ToString();
 
         // ファイルが存在してもファイル長が0だったら初期化
         if (string.IsNullOrEmpty(data))

@@ -255,6 +255,7 @@ public class GameOverPopup : BasePopup
             SceneLoader.LoadScene(AppDefine.Scenes.StageSelect, true);
         else
             SceneLoader.LoadScene(AppDefine.Scenes.ChallengeMode, true);
+        GameValues.Instance.ReleaseValues();
     }
     #endregion click event listeners
 

@@ -201,6 +201,11 @@ public class StageModel : SingletonBase<StageModel>
     /// <summary>デバッグ用：すべて解放して投入</summary>
     public void DebugSetAllRelease()
     {
+        List<DBMStage> mLst = SingletonBase<DBModel>.Instance.dbmStageCache.GetAllRecords();
+        for (int i = 0; i < mLst.Count; i++)
+        {
+            UnlockStage(mLst[i].stage_id);
+        }
     }
 
     /// <summary>デバッグ用:すべて消して初回登録させる</summary>
