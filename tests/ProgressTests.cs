@@ -17,6 +17,12 @@ public class ProgressTests : EngineTest
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable(Application.DataPathVariable, Path.Combine(home, "Data"));
         Directory.CreateDirectory(Application.dataPath);
+        FreshModels();
+    }
+
+    /// <summary>A new start of the program: the models are made anew, with empty tables.</summary>
+    static void FreshModels()
+    {
         foreach (var model in new[] { typeof(DBModel), typeof(AppModel), typeof(StageModel), typeof(PlayerModel), typeof(ExchangeModel), typeof(CharacterModel) })
             typeof(SingletonBase<>).MakeGenericType(model).GetField("s_Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
     }
@@ -129,8 +135,7 @@ public class ProgressTests : EngineTest
         File.WriteAllText(SavePath, "{\"iv\":\"" + iv + "\",\"encrypt\":\"" + Convert.ToBase64String(other) + "\"}");
         Assert.False(DBModel.Instance.Load(true));
 
-        foreach (var model in new[] { typeof(DBModel), typeof(StageModel), typeof(PlayerModel), typeof(CharacterModel) })
-            typeof(SingletonBase<>).MakeGenericType(model).GetField("s_Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        FreshModels();
         StartTitle();
         Assert.Equal(DBTStage.PlayState.New, State(1));
         Assert.Equal(0, PlayerModel.Instance.GetPoint());
