@@ -123,9 +123,10 @@ namespace UnityEngine
             var objMap = new Dictionary<object, object>();
             var created = new List<GameObject>();
             GameObject root = CloneHierarchy(srcGo, objMap, created);
+            // The game's components keep their serialized fields; the engine's keep all their state.
             foreach (var pair in objMap.ToArray())
                 if (pair.Key is Component src && !(src is Transform))
-                    CopyFields(src, pair.Value, objMap, true);
+                    CopyFields(src, pair.Value, objMap, src.GetType().Assembly != typeof(Object).Assembly);
             root.name = srcGo.name + "(Clone)";
             if (parent != null) root.transform.SetParent(parent, false);
             foreach (var go in created) EngineHost.Register(go);

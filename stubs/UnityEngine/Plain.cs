@@ -125,7 +125,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
+        Material m_Material;
+        public Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
         public bool receiveShadows { get; set; }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
         public string sortingLayerName { get; set; } = "Default";
