@@ -34,9 +34,9 @@ namespace DG.Tweening
 
     public delegate void TweenCallback();
 
-    public enum Ease { Unset = 0, Linear = 1, InSine = 2, OutSine = 3, InOutSine = 4, InQuad = 5, OutQuad = 6, InOutQuad = 7, InCirc = 20, OutCirc = 21, OutBounce = 30 }
-    public enum LoopType { Restart = 0, Yoyo = 1, Incremental = 2 }
-    public enum RotateMode { Fast = 0, FastBeyond360 = 1, WorldAxisAdd = 2, LocalAxisAdd = 3 }
+    public enum Ease { Linear = 1, OutSine = 3, InOutSine = 4, OutQuad = 6, InOutQuad = 7, InCirc = 20, OutBounce = 30 }
+    public enum LoopType { Restart = 0 }
+    public enum RotateMode { Fast = 0, FastBeyond360 = 1, LocalAxisAdd = 3 }
 
     public abstract class Tween
     {
@@ -227,13 +227,10 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
                 case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
                 case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) / 2f;
                 case Ease.InCirc: return 1f - Mathf.Sqrt(1f - t * t);
-                case Ease.OutCirc: return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
                 case Ease.OutBounce: return Bounce(t);
                 default: return 1f - (1f - t) * (1f - t);
             }
@@ -300,12 +297,6 @@ namespace DG.Tweening
             return hit.Length;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            var all = TweenManager.active.ToArray();
-            foreach (var t in all) t.Kill(complete);
-            return all.Length;
-        }
     }
 
     public static class ShortcutExtensions

@@ -369,8 +369,6 @@ namespace Steamworks
             pending = hAPICall;
         }
 
-        public bool IsActive() { return pending.m_SteamAPICall != 0; }
-
         bool CallResultRegistry.ICallResult.TryDeliver(SteamAPICall_t call, object result)
         {
             if (pending.m_SteamAPICall == 0 || pending.m_SteamAPICall != call.m_SteamAPICall || !(result is T)) return false;

@@ -15,8 +15,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false, true) { }
 
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
@@ -37,7 +35,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
-        public string tag { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -139,7 +136,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -236,18 +232,11 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var co in EngineHost.coroutines.Where(c => ReferenceEquals(c.owner, this))) co.done = true;
-        }
-
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
 
         public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return EngineHost.invokes.Any(i => ReferenceEquals(i.target, this) && i.method == methodName); }
     }
 
     public class YieldInstruction { }

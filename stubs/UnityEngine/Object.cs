@@ -97,11 +97,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent);
-        }
-
         internal virtual void OnDestroyed() { }
     }
 

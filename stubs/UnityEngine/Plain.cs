@@ -21,7 +21,7 @@ namespace UnityEngine
     }
 
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4 }
+    public enum TextAnchor { MiddleCenter = 4 }
     public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum FontStyle { Normal = 0, Bold = 1 }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
@@ -141,7 +141,7 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
     }
 
     public sealed class LineRenderer : Renderer
@@ -259,8 +259,7 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; }
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 
     public static class Cursor { public static bool visible { get; set; } = true; }

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get { return EngineHost.FrameCount; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
 
         internal static void Advance()
@@ -89,8 +88,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B = 98, C = 99, D = 100, E = 101, Q = 113, R = 114, S = 115, W = 119, X = 120, Y = 121,
+        Return = 13, Escape = 27, Space = 32,
+        A = 97, D = 100, E = 101, Q = 113, R = 114, S = 115, W = 119, X = 120, Y = 121,
         Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad6 = 262, Keypad7 = 263, Keypad8 = 264, Keypad9 = 265,
         KeypadMinus = 269, KeypadPlus = 270, KeypadEnter = 271,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
@@ -303,7 +302,5 @@ namespace UnityEngine.SceneManagement
             op.isDone = true;
             return op;
         }
-
-        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
     }
 }

@@ -26,8 +26,6 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Euler(value.eulerAngles - m_Parent.rotation.eulerAngles); }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
@@ -69,8 +67,6 @@ namespace UnityEngine
 
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 
-        public int childCount { get { return children.Count; } }
-
         public void SetParent(Transform p) { SetParent(p, true); }
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -111,13 +107,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (t == p) return true;
-            return false;
-        }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
