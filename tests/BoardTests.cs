@@ -46,8 +46,7 @@ public class BoardTests : EngineTest
                 if (c >= '1' && c <= '7') { b.kind = Block.Kind.Normal; b.colorType = (Block.ColorType)(c - '0'); }
                 else if (c == 'P')
                 {
-                    if ((x > 0 && rows[y][x - 1] == 'P' && data.blockDataList.Any(o => o.kind == Block.Kind.Pretty && o.x == x - 1 && o.y == y))
-                        || data.blockDataList.Any(o => o.kind == Block.Kind.Pretty && (o.x == x || o.x == x - 1) && (o.y == y || o.y == y - 1))) continue;
+                    if (data.blockDataList.Any(o => o.kind == Block.Kind.Pretty && (o.x == x || o.x == x - 1) && (o.y == y || o.y == y - 1))) continue;
                     b.kind = Block.Kind.Pretty;
                     b.pretty = ++pretty;
                 }
