@@ -229,14 +229,9 @@ public class ProgressTests : EngineTest
         Assert.False(SteamManager.Initialized);
         Assert.True(EngineHost.QuitRequested);
         SteamAPI.Init();
-        SetField(manager, "m_bInitialized", true);
-        SetField(manager, "steamAchievement", SteamAchievement.Instance);
-        SetField(manager, "steamLeaderboard", SteamLeaderboard.Instance);
-    }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        GamePlayScene.Set(manager, "m_bInitialized", true);
+        GamePlayScene.Set(manager, "steamAchievement", SteamAchievement.Instance);
+        GamePlayScene.Set(manager, "steamLeaderboard", SteamLeaderboard.Instance);
     }
 
     static bool Frames(Func<bool> until)

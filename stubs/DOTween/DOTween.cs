@@ -63,11 +63,7 @@ namespace DG.Tweening
                 dt = -delay;
                 delay = 0f;
             }
-            if (!started)
-            {
-                started = true;
-                onStart?.Invoke();
-            }
+            Begin();
             elapsed += dt;
             float d = Duration;
             while (!killed && elapsed >= d)
@@ -86,6 +82,14 @@ namespace DG.Tweening
             if (killed) return;
             Render(elapsed);
             onUpdate?.Invoke();
+        }
+
+        /// <summary>Calls OnStart the first time the tween plays.</summary>
+        internal void Begin()
+        {
+            if (started) return;
+            started = true;
+            onStart?.Invoke();
         }
 
         internal virtual void RestartLoop() { lastPosition = -1f; }
@@ -201,7 +205,7 @@ namespace DG.Tweening
                 var t = item.tween;
                 float local = p - item.at - t.delay;
                 if (local < 0f) continue;
-                if (!t.started) { t.started = true; t.onStart?.Invoke(); }
+                t.Begin();
                 t.Render(Mathf.Min(local, t.Duration));
                 if (local >= t.Duration && !t.completed)
                 {
@@ -431,7 +435,7 @@ namespace DG.Tweening
             if (t.killed) return;
             if (complete)
             {
-                if (!t.started) { t.started = true; t.onStart?.Invoke(); }
+                t.Begin();
                 t.Render(t.Duration);
                 t.Complete();
             }
