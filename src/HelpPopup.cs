@@ -175,7 +175,7 @@ public class HelpPopup : BasePopup
 	{
 		// The old page is hidden first, while currentPage still points at it.
 		listHelpObj[(int)currentPage].SetActive(value: false);
-		// The index wraps into 0 to 6, so the Credit page is never reached this way.
+		// The index wraps into 0 to 7, so the Credit page is reached this way too.
 		index = ZLMath.IndexOperation(index, 7);
 		currentPage = (Page)index;
 		listHelpObj[(int)currentPage].SetActive(value: true);

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using ZalneLia.Extension.UIComponent;
 using ZalneLia.Foundation;
+using ZalneLia.Foundation.Math;
 using Xunit;
 
 public class FoundationTests : EngineTest
@@ -66,7 +69,7 @@ public class FoundationTests : EngineTest
     }
 
     [Fact]
-    public void ShowChildViewAndHideHandTheCloseDelegateTheViewAndItsAction()
+    public void ShowChildViewTurnsTheParentOffAndHideTurnsItOnBeforeTheCloseDelegate()
     {
         var parent = new GameObject("Parent").AddComponent<ZLView>();
         var child = new GameObject("Child").AddComponent<ChoiceView>();
@@ -74,7 +77,10 @@ public class FoundationTests : EngineTest
         ZLView closed = null;
         int action = 0;
 
-        parent.ShowChildView(child, (view, act) => { closed = view; action = act; });
+        bool parentEnabledOnClose = false;
+
+        parent.ShowChildView(child, (view, act) => { closed = view; action = act; parentEnabledOnClose = parent.IsEnable; });
+        Assert.False(parent.IsEnable);
         Assert.True(child.gameObject.activeSelf);
         Assert.Same(child, parent.ChildView);
         Assert.Same(parent, child.parentView);
@@ -83,8 +89,38 @@ public class FoundationTests : EngineTest
 
         Assert.Same(child, closed);
         Assert.Equal(2, action);
+        Assert.True(parentEnabledOnClose);
         Assert.False(child.gameObject.activeSelf);
         Assert.Null(parent.ChildView);
+    }
+
+    static T Inactive<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static void Call(object target, string method, params object[] args)
+    {
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+    }
+
+    [Fact]
+    public void StageSelectFocusesWithNoStageButtonsAndRankPagesWrapAtBothEnds()
+    {
+        Call(Inactive<StageSelectView>(), "ChangeFocus", 2);
+        Assert.Equal(0, ZLMath.IndexOperation(2, -1));
+
+        var rank = Inactive<RankPopup>();
+        var title = new GameObject("Title").AddComponent<Text>();
+        GamePlayScene.Set(rank, "lblRankingName", title);
+        GamePlayScene.Set(rank, "scrollRank", new GameObject("Scroll").AddComponent<ScrollRect>());
+
+        Call(rank, "OnSelectPrevious", (ZLReactor)null);
+        Assert.EndsWith("-6", title.text);
+        Call(rank, "OnSelectNext", (ZLReactor)null);
+        Assert.EndsWith("-1", title.text);
     }
 
     [Fact]

@@ -84,6 +84,7 @@ namespace ZalneLia.Extension.UIComponent
             child.parentView = this;
             child.delegateOnViewClose = onClose;
             ChildView = child;
+            IsEnable = false;
             child.gameObject.SetActive(true);
         }
 
@@ -93,9 +94,13 @@ namespace ZalneLia.Extension.UIComponent
         public void Hide()
         {
             gameObject.SetActive(false);
-            if (parentView != null && parentView.ChildView == this)
+            if (parentView != null)
             {
-                parentView.ChildView = null;
+                parentView.IsEnable = true;
+                if (parentView.ChildView == this)
+                {
+                    parentView.ChildView = null;
+                }
             }
             delegateOnViewClose?.Invoke(this, selectedAction);
         }

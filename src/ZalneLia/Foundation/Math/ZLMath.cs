@@ -11,8 +11,15 @@ namespace ZalneLia.Foundation.Math
 		/// </summary>
 		public static int IndexOperation(int index, int max)
 		{
-			int count = max + 1;
-			return ((index % count) + count) % count;
+			if (index > max)
+			{
+				return 0;
+			}
+			if (index < 0)
+			{
+				return max;
+			}
+			return index;
 		}
 	}
 }
