@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,20 @@ public abstract class EngineTest : IDisposable
     public virtual void Dispose()
     {
         EngineHost.Reset();
+    }
+
+    /// <summary>A scene object whose prefab isn't here: it is never woken, so only the parts a test calls run.</summary>
+    protected static T Inactive<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Calls a view's own private method.</summary>
+    protected static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
     }
 }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -92,18 +91,6 @@ public class FoundationTests : EngineTest
         Assert.True(parentEnabledOnClose);
         Assert.False(child.gameObject.activeSelf);
         Assert.Null(parent.ChildView);
-    }
-
-    static T Inactive<T>() where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static void Call(object target, string method, params object[] args)
-    {
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
     }
 
     [Fact]

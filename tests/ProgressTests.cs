@@ -36,20 +36,12 @@ public class ProgressTests : EngineTest
 
     static string SavePath { get { return AppModel.DataPath + "localdb.sav"; } }
 
-    /// <summary>The title screen's start-up: masters, then the save or a first play, the stage check and a save.</summary>
-    static IEnumerator TitleStartUp()
-    {
-        yield return DBModel.Instance.WaitForMasterLoading();
-        if (!DBModel.Instance.Load())
-            AppModel.Instance.StartupDB();
-        StageModel.Instance.AllCheckStages();
-        DBModel.Instance.Save();
-    }
-
+    /// <summary>The title screen's start-up: its own coroutine, run on the frame loop.</summary>
     static void StartTitle()
     {
+        var startUp = (IEnumerator)Call(Inactive<TitleView>(), "WaitForLoadMaster");
         bool done = false;
-        CoroutineRunner.Run(Then(TitleStartUp(), () => done = true), () => done);
+        CoroutineRunner.Run(Then(startUp, () => done = true), () => done);
     }
 
     static IEnumerator Then(IEnumerator routine, Action after)
@@ -83,30 +75,28 @@ public class ProgressTests : EngineTest
         Assert.Equal(stages.Count, DBModel.Instance.dbtStageCache.RecordCount);
     }
 
-    /// <summary>GamePlayView.SaveResult's steps for a clear.</summary>
-    static void SaveResult(int stageID, int score, float time, int moves)
+    /// <summary>GamePlayView's own SaveResult, with what its start-up and play set before a clear.</summary>
+    static void SaveResult(int stageID, int score, float time, int moves, bool missionsCleared)
     {
-        var master = DBModel.Instance.dbmStageCache.Find(stageID).Value;
-        var prev = DBModel.Instance.dbtStageCache.Find(stageID).Value;
-        if (prev.playState != DBTStage.PlayState.Clear)
-            PlayerModel.Instance.AddPoint(master.clear_pt);
-        var state = new DBTStage { stage_id = stageID, stage_state = (int)DBTStage.PlayState.Clear };
-        state.move_count = (prev.move_count == 0 || moves < prev.move_count) ? moves : prev.move_count;
-        state.high_score = score > prev.high_score ? score : prev.high_score;
-        state.best_time = (prev.best_time == 0 || time < prev.best_time) ? time : prev.best_time;
-        StageModel.Instance.UpdateStage(stageID, state);
-        StageModel.Instance.CheckUnlockStage(stageID);
-        DBModel.Instance.Save();
+        var view = Inactive<Escape.GamePlayView>();
+        var timeCounter = new GameObject("TimeCounter").AddComponent<TimeCounter>();
+        GamePlayScene.Set(timeCounter, "time", time);
+        GamePlayScene.Set(view, "timeCounter", timeCounter);
+        GamePlayScene.Set(view, "m_dbmStageMasta", DBModel.Instance.dbmStageCache.Find(stageID));
+        GamePlayScene.Set(view, "m_ScoreCount", score);
+        GamePlayScene.Set(view, "m_MoveCount", moves);
+        GamePlayScene.Set(view, "m_IsMissionAllClear", missionsCleared);
+        Call(view, "SaveResult");
     }
 
     [Fact]
     public void AClearedStageKeepsItsBestsPaysOnceOpensTheNextAndIsSaved()
     {
         StartTitle();
-        int clearPoints = DBModel.Instance.dbmStageCache.Find(1).Value.clear_pt;
+        var master = DBModel.Instance.dbmStageCache.Find(1).Value;
 
-        SaveResult(1, 64, 12.5f, 3);
-        SaveResult(1, 36, 20f, 2);
+        SaveResult(1, 64, 12.5f, 3, true);
+        SaveResult(1, 36, 20f, 2, true);
 
         Assert.True(DBModel.Instance.Load(true));
         var record = StageModel.Instance.GetStageData(1);
@@ -116,14 +106,15 @@ public class ProgressTests : EngineTest
         Assert.Equal(2, record.move_count);
         Assert.Equal(DBTStage.PlayState.New, State(2));
         Assert.Equal(DBTStage.PlayState.Lock, State(3));
-        Assert.Equal(clearPoints, PlayerModel.Instance.GetPoint());
+        Assert.Equal(DBTStage.MissionState.Achieved, record.missionState);
+        Assert.Equal(master.clear_pt + master.mission_pt, PlayerModel.Instance.GetPoint());
     }
 
     [Fact]
     public void ASaveOfAnotherVersionOrAGarbledOneIsRefusedAndTheGameStartsAfresh()
     {
         StartTitle();
-        SaveResult(1, 64, 12.5f, 3);
+        SaveResult(1, 64, 12.5f, 3, false);
         var encrypted = File.ReadAllBytes(SavePath);
 
         File.WriteAllText(SavePath, "{\"iv\":\"0123456789abcdef\",\"encrypt\":\"AAAA\"}");
