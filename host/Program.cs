@@ -10,12 +10,18 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        int stageID = args.Length > 0 ? int.Parse(args[0]) : 1;
+        int stageID = 1;
+        bool known = args.Length == 0 || int.TryParse(args[0], out stageID);
         string home = AppDomain.CurrentDomain.BaseDirectory;
         if (Environment.GetEnvironmentVariable(Resources.PathVariable) == null)
             Environment.SetEnvironmentVariable(Resources.PathVariable, Path.Combine(home, "Resources"));
         if (Environment.GetEnvironmentVariable(Application.DataPathVariable) == null)
             Environment.SetEnvironmentVariable(Application.DataPathVariable, Path.Combine(home, "Data"));
+        if (!known || Resources.Load<StageData>(Res.GetStageAssetPath(stageID)) == null)
+        {
+            Console.WriteLine("no stage " + (args.Length > 0 ? args[0] : "1"));
+            return 1;
+        }
         EngineHost.RunInitializeMethods(typeof(GameValues).Assembly);
 
         var scene = new GamePlayScene(stageID);
@@ -28,7 +34,7 @@ public static class Program
             int logged = scene.Log.Count;
             if (parts[0] == "l") scene.SlideLeft();
             else if (parts[0] == "r") scene.SlideRight();
-            else if (parts[0] == "c" && parts.Length == 3) scene.Click(int.Parse(parts[1]), int.Parse(parts[2]));
+            else if (parts[0] == "c" && parts.Length == 3 && int.TryParse(parts[1], out int col) && int.TryParse(parts[2], out int row)) scene.Click(col, row);
             else { Console.WriteLine("moves: l, r, c COL ROW"); continue; }
             foreach (var entry in scene.Log.GetRange(logged, scene.Log.Count - logged)) Console.WriteLine(entry);
             Console.Write(scene.Render());
