@@ -19,11 +19,12 @@ public class AESEncrypter : MonoBehaviour
         RijndaelCipher.Mode = CipherMode.CBC;
         RijndaelCipher.Key = Encoding.UTF8.GetBytes(AesKey);
 
-        // No IV is set, so the cipher's own IV is used; Decrypt must end up with the same IV for
-        // the first block to come back intact.
+        // The cipher's own random IV is used, and it is written in front of the ciphertext for
+        // Decrypt to read back.
         ICryptoTransform encryptor = RijndaelCipher.CreateEncryptor();
 
         MemoryStream encryptedUsingStream = new MemoryStream();
+        encryptedUsingStream.Write(RijndaelCipher.IV, 0, RijndaelCipher.IV.Length);
         CryptoStream encryptStream = new CryptoStream(encryptedUsingStream, encryptor, CryptoStreamMode.Write);
 
         byte[] encryptText = Encoding.UTF8.GetBytes(text);
@@ -48,8 +49,6 @@ public class AESEncrypter : MonoBehaviour
         RijndaelCipher.Mode = CipherMode.CBC;
         RijndaelCipher.Key = Encoding.UTF8.GetBytes(AesKey);
 
-        ICryptoTransform decryptor = RijndaelCipher.CreateDecryptor();
-
         byte[] arrayBytesCrypt = null;
 
         try
@@ -63,7 +62,13 @@ public class AESEncrypter : MonoBehaviour
             return null;
         }
 
-        MemoryStream encryptedUsingStream = new MemoryStream(arrayBytesCrypt);
+        // The first block is the IV that EnCrypt wrote.
+        byte[] iv = new byte[RijndaelCipher.BlockSize / 8];
+        System.Array.Copy(arrayBytesCrypt, iv, iv.Length);
+        RijndaelCipher.IV = iv;
+        ICryptoTransform decryptor = RijndaelCipher.CreateDecryptor();
+
+        MemoryStream encryptedUsingStream = new MemoryStream(arrayBytesCrypt, iv.Length, arrayBytesCrypt.Length - iv.Length);
         CryptoStream encryptStream = new CryptoStream(encryptedUsingStream, decryptor, CryptoStreamMode.Read);
 
         // The buffer is sized to the ciphertext, which is never shorter than the plaintext; a

@@ -85,20 +85,24 @@ public class AppData : ZLSingletonBehaviour<AppData>
                 data = AESEncrypter.Decrypt(data, aesKey);
 
                 // 復号して復元した時の文字列末尾の\x00を削除
-                data = data.TrimEnd((char)0x00);
+                // (Decrypt gives null for a file that is not Base64, which the deserialization below
+                // turns into a fresh save.)
+                data = data?.TrimEnd((char)0x00);
             }
         }
 
         // デシリアライズ
         try
         {
-            // If deserialization throws, the error is only logged and saveData keeps its previous
-            // value, which is null on the first load.
+            // If deserialization throws, the error is logged and the game starts from a fresh save,
+            // as it does when there is no file.
             saveData = JsonUtil.Deserialize<SaveData>(data);
         }
         catch (Exception e)
         {
             Debug.Log(e.ToString());
+            saveData = new SaveData();
+            saveData.sysConfData.language = AppDefine.CurrentOSLanguage;
         }
     }
 

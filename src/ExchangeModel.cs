@@ -28,10 +28,15 @@ public class ExchangeModel : SingletonBase<ExchangeModel>
             throw new NullReferenceException("m_exchange not found");
         }
         
+        // Goods already obtained stay obtained.
+        if (m_DBTExchangeCache.Find(goodsID)?.state >= (int)DBTExchange.GoodsState.Get)
+        {
+            return;
+        }
+
         DBTExchange record;
         record.goods_id = fetch_exchange.Value.goods_id;
         record.state = (int)DBTExchange.GoodsState.Unlock;
-        // Writes Unlock over any existing record, including one already in the Get state.
         m_DBTExchangeCache.Upsert(record);
     }
     

@@ -178,8 +178,8 @@ public class GameValues : ZalneLia.Foundation.ZLSingletonBehaviour<GameValues>
         Resources.UnloadAsset(gameBGM);
         gameBGM = null;
 
-        // Throws if called before voices were ever loaded, since charaVoiceClips is then null.
-        foreach (AudioClip clip in charaVoiceClips)
+        // Before voices were ever loaded charaVoiceClips is null and there is nothing to unload.
+        foreach (AudioClip clip in charaVoiceClips ?? new AudioClip[0])
         {
             Resources.UnloadAsset(clip);
         }

@@ -71,9 +71,8 @@ public class Goal : MonoBehaviour
         {
             return false;
         }
-        // Both sides of this test read block, so block2's kind is not checked here.
         if (block.BlockKind != Block.Kind.Pretty ||
-            block.BlockKind != Block.Kind.Pretty)
+            block2.BlockKind != Block.Kind.Pretty)
         {
             return false;
         }

@@ -73,11 +73,12 @@ public class ScoreCounter : MonoBehaviour {
         // a running animation restarts the timer from the latest value.
         scoreBackup = score;
         score += _score;
-        // The score is clamped to 999,999,999, and in that case no animation is started, so the
-        // label keeps its old text until the next update.
+        // The score is clamped to 999,999,999, and in that case no animation is started; the label
+        // shows the clamped score at once.
         if (score > ScoreCounter.MaxOfScore)
         {
             score = ScoreCounter.MaxOfScore;
+            ShowScoreText(score);
             return;
         }
 

@@ -172,6 +172,7 @@ public class SlideSameCore : MonoBehaviour
 		}
 		while (colorType == Block.ColorType.None);
 		Block block = Object.Instantiate(baseBlock, m_NextBlockParent);
+		block.SetBlockData(new BlockData { kind = block.BlockKind, colorType = colorType });
 		block.gameObject.SetActive(value: true);
 		return block;
 	}
@@ -263,13 +264,12 @@ public class SlideSameCore : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Flood fill over same-coloured neighbours. Each visited tile is marked explored and later
-	/// visits add nothing; as written the sum only grows through recursion and never counts a tile
-	/// itself.
+	/// Flood fill over same-coloured neighbours. Each visited tile is marked explored and counts
+	/// itself once; later visits add nothing.
 	/// </summary>
 	public int CountChainBlock(Block centerBlock)
 	{
-		int num = 0;
+		int num = 1;
 		if (centerBlock.IsExplored)
 		{
 			return 0;

@@ -112,8 +112,8 @@ public class TimeCounter : MonoBehaviour {
 			timerRoutine = TimerUpdateRoutine();
 		}
 		
-		// Calling this twice without StopTimer runs the same enumerator twice per frame, so time
-		// advances at double rate.
+		// A routine already running is stopped first, so the enumerator is never driven twice.
+		StopTimer();
 		StartCoroutine(timerRoutine);
 	}
 	
@@ -166,9 +166,9 @@ public class TimeCounter : MonoBehaviour {
 	/// </summary>
 	/// <param name="addSecond"></param>
 	public void AddTime (float addSecond) {
-		// This is not capped here; the running coroutine clamps it on its next tick, but a stopped
-		// timer can hold more than MaxOfTime.
-		time += addSecond;
+		// Capped and shown here, so a stopped timer shows the new time too.
+		time = Mathf.Min(time + addSecond, MaxOfTime);
+		SetTimeText();
 
 		if(lblAddTime != null) {
 			// The DOTween sequence is not stored or killed, so a second AddTime while one is

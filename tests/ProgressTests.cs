@@ -149,6 +149,8 @@ public class ProgressTests : EngineTest
         Assert.Equal(10, PlayerModel.Instance.GetPoint());
         Assert.Equal((int)DBTExchange.GoodsState.Get, DBModel.Instance.dbtExchangeCache.Find(goods.goods_id).Value.state);
         Assert.False(DBModel.Instance.dbtExchangeCache.Find(costumes[1].goods_id).HasValue);
+        ExchangeModel.Instance.RegisterGoods(goods.goods_id);
+        Assert.Equal((int)DBTExchange.GoodsState.Get, DBModel.Instance.dbtExchangeCache.Find(goods.goods_id).Value.state);
 
         Assert.ThrowsAny<Exception>(() => PlayerModel.Instance.UsePoint(costumes[1].ex_point));
         Assert.Equal(10, PlayerModel.Instance.GetPoint());
@@ -183,10 +185,16 @@ public class ProgressTests : EngineTest
         {
             GameText.Instance.Language = Res.Language.English;
         }
+
+        GamePlayScene.Set(appData, "aesKey", "0123456789abcdef");
+        Assert.True(appData.Save());
+        appData.saveData = null;
+        appData.Load();
+        Assert.Equal(0.3f, appData.saveData.sysConfData.volumeBGM);
     }
 
     [Fact]
-    public void AnEmptySettingsFileStartsAfresh()
+    public void AnEmptyOrGarbledSettingsFileStartsAfresh()
     {
         var appData = AppData.Instance;
         File.WriteAllText(ZalneLia.Foundation.ZLUtil.dataPath + AppDefine.SaveFilePath, "");
@@ -197,6 +205,12 @@ public class ProgressTests : EngineTest
         Assert.NotNull(appData.saveData);
         Assert.Equal(AppDefine.CurrentOSLanguage, appData.saveData.sysConfData.language);
         Assert.True(new FileInfo(ZalneLia.Foundation.ZLUtil.dataPath + AppDefine.SaveFilePath).Length > 0);
+
+        GamePlayScene.Set(appData, "aesKey", "0123456789abcdef");
+        File.WriteAllText(ZalneLia.Foundation.ZLUtil.dataPath + AppDefine.SaveFilePath, "{not a save}");
+        appData.saveData = null;
+        appData.Load();
+        Assert.Equal(AppDefine.CurrentOSLanguage, appData.saveData.sysConfData.language);
     }
 
     [Fact]

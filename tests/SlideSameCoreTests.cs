@@ -44,5 +44,9 @@ public class SlideSameCoreTests : EngineTest
         Assert.Equal(400, score);
         Assert.Equal(3, efforts);
         Assert.True(cleared);
+
+        core.ChangeDifficult();
+        EngineHost.RunFrames(1);
+        Assert.Equal(400, core.CountChainBlock(blockParent.GetComponentInChildren<Block>()));
     }
 }

@@ -867,6 +867,7 @@ namespace Escape
             {
                 if (DangerChack())
                 {
+                    m_Step = Step.Wait;
                     StartCoroutine(DelayCoroutine(1.2f, () =>
                     {
                         onGameOver();

@@ -926,6 +926,8 @@ namespace Escape
             GameResultCharacter.ResultDispData resultData = new GameResultCharacter.ResultDispData();
 
             var state = SingletonBase<DBModel>.Instance.dbtStageCache.Find(m_dbmStageMasta.Value.stage_id);
+            // A stage with no saved record yet reads as a record with nothing in it.
+            if (state == null) state = new DBTStage();
             // A best_time of 0 means the stage has no record yet, so any time counts as a new
             // best.
             resultView.SetTime (this.timeCounter.CurrentTime, this.timeCounter.CurrentTime < state.Value.best_time || state.Value.best_time == 0);
@@ -1044,6 +1046,7 @@ namespace Escape
         private void SaveResult () {
             // ステージの状態を取得
             var prevState = SingletonBase<DBModel>.Instance.dbtStageCache.Find(m_dbmStageMasta.Value.stage_id);
+            if (prevState == null) prevState = new DBTStage { stage_id = m_dbmStageMasta.Value.stage_id };
             /**************/
             /** ポイント **/
             /**************/

@@ -52,7 +52,9 @@ namespace ZalneLia.Foundation {
 			if (i > length) {
 				i = length;
 			}
-			Array.Copy(bytes, location, ti, 0, i);
+			if (bytes != null) {
+				Array.Copy(bytes, location, ti, 0, i);
+			}
 			return ti;
 		}
 

@@ -177,9 +177,9 @@ namespace ZalneLia.Foundation {
 		/// <param name="str">文字列</param>
 		/// <param name="countstr">検索文字列</param>
 		public static int CountInString(string str, string countstr) {
-			// Gives the number of characters removed. For a one-character countstr this is the
-			// count of matches; "abab" with "ab" gives 4. An empty countstr makes Replace throw.
-			return str.Length - str.Replace(countstr, "").Length;
+			// The characters removed, divided by countstr's length: "abab" with "ab" gives 2. An
+			// empty countstr makes Replace throw.
+			return (str.Length - str.Replace(countstr, "").Length) / countstr.Length;
 		}
 
 		/// <summary>
