@@ -134,9 +134,8 @@ public class BreakDataDialog : BasePopup
 
     void UnsetButtonCursorFocus()
     {
-        // Only a cursor parent that is an ImageIndexButton is cleared here. Any other parent is
-        // left as it is.
-        ImageIndexButton CursorParent = btnCursor.ParentBtn as ImageIndexButton;
+        // The cursor's parent is the OK button, an ImageButton.
+        ImageButton CursorParent = btnCursor.ParentBtn as ImageButton;
 
         if (CursorParent == null)
             return;

@@ -204,11 +204,12 @@ public class ChallengeModeView : BaseView
             btn.SetUnfocus();
         }
 
-        // Wraps within the same row: index 4 goes to 0, and 9 goes to 5.
-        if (GetCol(m_StageIndex) == Cols - 1)
+        // Wraps within the same row: index 4 goes to 0, and 9 goes to 5; the last button of a
+        // shorter final row goes to that row's first.
+        if (GetCol(m_StageIndex) == Cols - 1 || m_StageIndex == btnStageList.Count - 1)
         {
             // 右端なら
-            m_StageIndex -= (Cols - 1);
+            m_StageIndex -= GetCol(m_StageIndex);
         }
         else
         {
@@ -226,11 +227,12 @@ public class ChallengeModeView : BaseView
             btn.SetUnfocus();
         }
 
-        // Wraps within the same row: index 5 goes to 9.
+        // Wraps within the same row: index 5 goes to 9, or to the last button of a shorter final
+        // row.
         if (GetCol(m_StageIndex) == 0)
         {
             // 左端なら
-            m_StageIndex += (Cols - 1);
+            m_StageIndex = Mathf.Min(m_StageIndex + Cols - 1, btnStageList.Count - 1);
         }
         else
         {
@@ -283,8 +285,8 @@ public class ChallengeModeView : BaseView
         var col = GetCol(m_StageIndex);
         var lastRow = GetRow(btnStageList.Count - 1);
 
-        // From the last row, moves to the same column in row 0.
-        if (row == lastRow)
+        // From the last row, or with no button below, moves to the same column in row 0.
+        if (row == lastRow || m_StageIndex + Cols > btnStageList.Count - 1)
         {
             // 最下端
             m_StageIndex = GetIndex(col, 0);

@@ -51,11 +51,11 @@ public class DebugManager : ZLSingletonBehaviour<DebugManager>
             if(debugPopup != null) {
                 return;
             }
-            targetView = GameObject.Find("Canvas").transform.GetComponentInChildren<ZLView>().ChildView;
+            targetView = GameObject.Find("Canvas")?.transform.GetComponentInChildren<ZLView>()?.ChildView;
             //ChildViewが存在しなければ、削除前の状態を使用する
             if (targetView == null)
             {
-                targetView = GameObject.Find("Canvas").transform.GetComponentInChildren<ZLView>();
+                targetView = GameObject.Find("Canvas")?.transform.GetComponentInChildren<ZLView>();
             }
             if (targetView == null) {
                 return;

@@ -706,6 +706,7 @@ public class DressingRoomView : BaseView
     //ボタンにオブジェクトを持ってくる
     private void FocusFirstCostumeBtn(bool playSE = true)
     {
+        FocusCostume(0);
         var btn = costumeBtnGroup.listGroup[0] as CostumeSelectButton;
         Vector3 pos = btn.transform.position;
         pos.x -= 1.0f;

@@ -197,9 +197,8 @@ public class GameResultPopup : BasePopup
     {
         ImageButton button = sender as ImageButton;
         if (button == null) return;
-        // Resetting the index makes the next key press start again from the first button;
-        // m_IdxFocusedBtn must not be -1 here or this index throws.
-        if (focusBtns[m_IdxFocusedBtn] == button)
+        // Resetting the index makes the next key press start again from the first button.
+        if (m_IdxFocusedBtn != -1 && focusBtns[m_IdxFocusedBtn] == button)
         {
             m_IdxFocusedBtn = -1;
         }

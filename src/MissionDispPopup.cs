@@ -186,7 +186,7 @@ public class MissionDispPopup : BasePopup
     }
     void UnsetButtonCursorFocus()
     {
-        ImageIndexButton CursorParent = btnCursor.ParentBtn as ImageIndexButton;
+        ImageButton CursorParent = btnCursor.ParentBtn as ImageButton;
 
         if (CursorParent == null)
             return;

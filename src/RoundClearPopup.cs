@@ -84,7 +84,7 @@ public class RoundClearPopup : BasePopup
     void DecideFocusedStage()
     {
         //カーソル有無でクリック動作に
-        if (!btnCursor && btnCursor.ClickFocusedButton())
+        if (btnCursor && btnCursor.ClickFocusedButton())
         {
             Res.Play(Res.SE.Decide);
         }

@@ -229,7 +229,16 @@ public class SceneLoader : MonoBehaviour
 
     private void OnDestroy()
     {
-        // The textures are made per load, so they are freed here along with the object.
+        // The textures, the captured sprite and the fade material are made per load, so they are
+        // freed here along with the object.
+        if (fadeSprite != null && fadeSprite.sprite != null)
+        {
+            Destroy(fadeSprite.sprite);
+        }
+        if (fadeMaterial != null)
+        {
+            Destroy(fadeMaterial);
+        }
         if (renderTex != null)
         {
             Destroy(renderTex);

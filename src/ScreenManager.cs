@@ -20,7 +20,9 @@ public class ScreenManager : ZLSingletonBehaviour<ScreenManager>
     protected override void Awake() {
         base.Awake();
         mainCamera = Camera.main;
-        subCameras = mainCamera.GetComponentsInChildren<Camera>();
+        if (mainCamera != null) {
+            subCameras = mainCamera.GetComponentsInChildren<Camera>();
+        }
     }
     
     // Start is called before the first frame update
@@ -72,7 +74,7 @@ public class ScreenManager : ZLSingletonBehaviour<ScreenManager>
             }
         }
         
-        if (IsStableAspect()) return;
+        if (mainCamera == null || IsStableAspect()) return;
         
         UpdateScreenRate();
         // ResetAspect makes each camera derive its aspect from the newly set rect again.

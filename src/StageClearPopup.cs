@@ -166,7 +166,7 @@ public class StageClearPopup : BasePopup {
 		}
 
 		// 選択中のボタンだったら解除
-		if(focusBtns[m_IdxFocusedBtn] == btn) {
+		if(m_IdxFocusedBtn != -1 && focusBtns[m_IdxFocusedBtn] == btn) {
 			m_IdxFocusedBtn = -1;
 		}
 

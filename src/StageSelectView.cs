@@ -181,6 +181,7 @@ public class StageSelectView: BaseView
             Destroy(btnObj.gameObject);
         }
         btnStageList.Clear();
+        m_StageIndex = 0;
 
         var charaMaster = CharaMaster.GetAllRecords().OrderBy(ch => ch.character_id).ToList();
 
@@ -492,8 +493,9 @@ public class StageSelectView: BaseView
     //フォーカス処理
     private void FocusStage()
     {
-        // Throws if m_StageIndex is outside btnStageList, for example when the character has fewer
-        // stages than the grid has cells.
+        // A character with fewer stages than the grid has cells can step past the last button;
+        // the focus then goes to the last button.
+        m_StageIndex = Mathf.Min(m_StageIndex, btnStageList.Count - 1);
         StageSelectButton focusBtn = btnStageList[m_StageIndex];
         focusBtn.SetFocus();
 

@@ -111,7 +111,6 @@ public class TutorialPopup : BasePopup
         if (UnityEngine.Input.GetKeyDown(KeyCode.LeftArrow) || UnityEngine.Input.GetKeyDown(KeyCode.RightArrow) || PadInput.GetTriggerNow(PadInput.TriggerLeft) || PadInput.GetTriggerNow(PadInput.TriggerRight))
         {
             OnEnterFocus(btnOK);
-            Res.Play(Res.SE.MouseOver);
             return;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -108,6 +109,63 @@ public class FoundationTests : EngineTest
         Assert.EndsWith("-6", title.text);
         Call(rank, "OnSelectNext", (ZLReactor)null);
         Assert.EndsWith("-1", title.text);
+    }
+
+    /// <summary>The sound effects a screen plays, as the scene's SoundManager holds them.</summary>
+    static void Sounds()
+    {
+        GamePlayScene.Set(new GameObject("SoundManager").AddComponent<SoundManager>(), "clipListSE", Enumerable.Range(0, System.Enum.GetValues(typeof(Res.SE)).Length).Select(i => Resources.Load<AudioClip>("Sound/SE/" + i)).ToList());
+    }
+
+    /// <summary>A stage grid of the given number of buttons, the focus on index, then a move; gives where the focus lands.</summary>
+    static int MoveOnGrid<T>(int buttons, int index, string move) where T : Component
+    {
+        var view = Inactive<T>();
+        var list = new List<StageSelectButton>();
+        for (int i = 0; i < buttons; i++) list.Add(Inactive<StageSelectButton>());
+        GamePlayScene.Set(view, "btnStageList", list);
+        GamePlayScene.Set(view, "cursor", Inactive<ButtonCursor>());
+        if (view is ChallengeModeView) GamePlayScene.Set(view, "scrStageList", new GameObject("Scroll").AddComponent<ScrollRect>());
+        GamePlayScene.Set(view, "m_StageIndex", index);
+        Call(view, move);
+        return (int)view.GetType().GetField("m_StageIndex", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
+    }
+
+    [Fact]
+    public void GridMovesOnAShorterLastRowStayOnTheStageButtons()
+    {
+        Sounds();
+        // The challenge grid is 5 wide: 7 buttons leave 5 and 6 in the last row.
+        Assert.Equal(2, MoveOnGrid<ChallengeModeView>(7, 2, "InputStageDown"));
+        Assert.Equal(5, MoveOnGrid<ChallengeModeView>(7, 6, "InputStageRight"));
+        Assert.Equal(6, MoveOnGrid<ChallengeModeView>(7, 5, "InputStageLeft"));
+        // A character's stage grid is 3 by 2.
+        Assert.Equal(1, MoveOnGrid<StageSelectView>(2, 1, "InputStageDown"));
+    }
+
+    [Fact]
+    public void PopupsTakeAPointerLeavingAfterTheMouseClearedTheFocusAndConfirmWithoutACursor()
+    {
+        Sounds();
+        foreach (var popup in new Component[] { Inactive<GameResultPopup>(), Inactive<StageClearPopup>() })
+        {
+            var button = Inactive<ImageButton>();
+            button.SetFocus();
+            GamePlayScene.Set(popup, "focusBtns", new[] { button });
+            GamePlayScene.Set(popup, "m_IdxFocusedBtn", -1);
+            Call(popup, "OnExitFocus", button);
+            Assert.False(button.HasFocus);
+        }
+
+        var round = Inactive<RoundClearPopup>();
+        var next = new GameObject("Next").AddComponent<ImageButton>();
+        var handler = new GameObject("Handler").AddComponent<Handler>();
+        next.SetActionMethod(handler, "OnClickButton");
+        next.SetFocus();
+        GamePlayScene.Set(round, "btnNextRound", next);
+        Call(round, "DecideFocusedStage");
+        EngineHost.RunSeconds(1);
+        Assert.Equal(new ZLReactor[] { next }, handler.clicks);
     }
 
     [Fact]
