@@ -136,6 +136,12 @@ public class Character : MonoBehaviour
     /// <param name="isShowCostume">着替え中に表示するのを着替えたい服にしたらtrue</param>
     public void SetCosutume(int costumeID = CharacterDef.CostumeDefault, bool isShowCostume = true)
     {
+        // A fill shift still running would overwrite the fill set here.
+        if (shiftFillRoutine != null)
+        {
+            StopCoroutine(shiftFillRoutine);
+            shiftFillRoutine = null;
+        }
 
         // 服が0の時の対応
         if (costumeID == CharacterDef.CostumeDefault)

@@ -93,7 +93,11 @@ public class ImageButton : ZLUITouchPanel
 				
 				if ( spriteDisable != null )
 				{
-					spriteBackup = refBaseImage.sprite;
+					// A sprite already backed up by the mouse-over is the original and is kept.
+					if ( spriteBackup == null )
+					{
+						spriteBackup = refBaseImage.sprite;
+					}
 					refBaseImage.sprite = spriteDisable;
 				}
 				else

@@ -69,17 +69,11 @@ public class ImageButtonGroupController : ZLGroupController
 	/// </summary>
 	public virtual void OnChangeCursorFocus( ZLReactor reactor )
 	{
-		if( current == reactor )
-		{
-			return;
-		}
-
 		foreach( ImageGroupButton group in listGroup )
 		{
 			if( group == reactor )
 			{
 				group.SetFocus();
-				current = group;
 			}
 			else
 			{

@@ -26,7 +26,8 @@ public class LoadingCircle : MonoBehaviour
 	public void Show()
 	{
 		gameObject.SetActive( true );
-		// Each call starts a new coroutine; more than one call adds spin speed.
+		// A spin already running is stopped first, so a second call keeps the same speed.
+		StopAllCoroutines();
 		StartCoroutine( RoundRoutine() );
 	}
 

@@ -23,9 +23,8 @@ public class LockIconAnimation : MonoBehaviour
 		float wait = 0.6f;
 
 		sequence = DOTween.Sequence();
-		Quaternion effSrc = myTransform.localRotation;
-		// effSrc is a Quaternion, so its x, y and z parts are used as they stand as Euler angles.
-		// SetLink kills the sequence when the GameObject is destroyed.
+		Vector3 effSrc = myTransform.localEulerAngles;
+		// The wobble turns about z from the icon's own rotation. SetLink kills the sequence when the GameObject is destroyed.
 		sequence.Append( myTransform.DOLocalRotate ( new Vector3 ( effSrc.x , effSrc.y ,effSrc.z + plus ) , 0.5f , RotateMode.Fast ).SetEase( Ease.OutQuad ) ).Append( myTransform.DOLocalRotate( new Vector3( effSrc.x, effSrc.y, effSrc.z - minus ), 0.7f, RotateMode.Fast ).SetEase( Ease.InOutSine ) ).Append( myTransform.DOLocalRotate ( new Vector3 ( effSrc.x , effSrc.y , effSrc.z ) , 1.0f ,RotateMode.Fast ).SetEase( Ease.OutBounce ) ).AppendInterval( wait ).SetLoops( -1 ).SetLink( this.gameObject );
 	}
 }

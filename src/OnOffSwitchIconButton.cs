@@ -31,8 +31,9 @@ public class OnOffSwitchIconButton : ZLUIIconButton
 	{
 		base.Awake();
 		
-		// Every instance starts off, whatever was serialized. The icon sprite is not updated here.
+		// Every instance starts off, whatever was serialized, and the icon shows off too.
 		isOn = false;
+		SwitchIcon();
 	}
 
 	protected override void EndReact( bool isCanceled )

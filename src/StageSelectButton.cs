@@ -146,14 +146,17 @@ public class StageSelectButton : IndexButton
             imgStageClearIcon.gameObject.SetActive(true);
             imgMissionClearIcon.SetNativeSize();
 
-			// The mission sprite is reset only when no mission is done; any other mission state
-			// keeps the sprite already assigned, for example by SetChallengeModeContent after this
-			// call.
+			// The mission sprite follows the mission state.
 			if(stageData.Value.missionState == DBTStage.MissionState.NotAchieved)
 			{
 				imgMissionClearIcon.sprite = sprMissionNotClear;
             	imgMissionClearIcon.SetNativeSize();
-			}	
+			}
+			else
+			{
+				imgMissionClearIcon.sprite = sprMissionClear;
+				imgMissionClearIcon.SetNativeSize();
+			}
             
             
             txtBestScore.text = stageData.Value.high_score.ToString();

@@ -69,6 +69,23 @@ public class FoundationTests : EngineTest
     }
 
     [Fact]
+    public void AButtonDisabledWhileHoveredGetsItsOwnSpriteBackWhenEnabled()
+    {
+        var go = new GameObject("Button");
+        var own = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero);
+        go.AddComponent<Image>().sprite = own;
+        var button = go.AddComponent<ImageButton>();
+        GamePlayScene.Set(button, "spriteMouseOver", Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero));
+        GamePlayScene.Set(button, "spriteDisable", Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero));
+
+        button.SetFocus();
+        button.IsEnable = false;
+        button.IsEnable = true;
+
+        Assert.Same(own, go.GetComponent<Image>().sprite);
+    }
+
+    [Fact]
     public void ShowChildViewTurnsTheParentOffAndHideTurnsItOnBeforeTheCloseDelegate()
     {
         var parent = new GameObject("Parent").AddComponent<ZLView>();

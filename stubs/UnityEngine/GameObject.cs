@@ -232,6 +232,11 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
+        public void StopAllCoroutines()
+        {
+            foreach (var co in EngineHost.coroutines.Where(c => c.owner == this)) co.done = true;
+        }
+
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }

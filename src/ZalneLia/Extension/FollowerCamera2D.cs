@@ -39,7 +39,7 @@ namespace ZalneLia.Extension
 				moveArea.y			= cameraH * 0.5f;
 				moveArea.height		= limitSize.y - cameraH;
 			}
-			AdjustPosition(transform.position);
+			AdjustPosition(transform.position + offset);
 		}
 		
 		private void AdjustPosition(Vector3 movePosition)

@@ -35,9 +35,8 @@ namespace Rikukore.Common.GUI
             // 子のアウトラインつきテキストを検索
             outlineList = new List<TextMesh>(GetComponentsInChildren<TextMesh>())
                 .FindAll(t => t.gameObject != this.gameObject);
-            // An existing set of more than one child is kept as is; otherwise the list is rebuilt
-            // from scratch.
-            if (outlineList.Count > 1)
+            // Existing outline children are kept as they are; only with none are they made.
+            if (outlineList.Count > 0)
                 return;
             outlineList.Clear();
 

@@ -34,8 +34,8 @@ namespace ZalneLia.Extension.UIComponent
                 {
                     document = this.RefComponent<ZLUILabel>(document, ObjNameDocument);
                     // A "Document" object is accepted only when it is a direct child of the scroll
-                    // area; otherwise the property returns null.
-                    if (document.transform.parent != scrollArea)
+                    // area; otherwise, or when there is none, the property returns null.
+                    if (document != null && document.transform.parent != scrollArea)
                     {
                         document = null;
                     }

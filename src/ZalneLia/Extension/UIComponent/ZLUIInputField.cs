@@ -29,9 +29,8 @@ namespace ZalneLia.Extension.UIComponent
             {
                 if (hint == null)
                 {
-                    // A missing "Hint" child makes Find return null, and calling GetComponent on
-                    // it throws instead of returning null.
-                    hint = transform.Find(HintObjectName).GetComponent<Text>();
+                    // A missing "Hint" child leaves the hint null.
+                    hint = transform.Find(HintObjectName)?.GetComponent<Text>();
                 }
                 return hint;
             }

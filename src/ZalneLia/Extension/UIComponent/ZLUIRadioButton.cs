@@ -87,9 +87,9 @@ namespace ZalneLia.Extension.UIComponent
         /// <param name="isCanceled">キャンセルされたかどうか</param>
         protected override void EndReact(bool isCanceled)
         {
-            if (groupController != null)
+            if (groupController != null && !isCanceled)
             {
-                // The group is notified whether or not the reaction was cancelled.
+                // A cancelled press leaves the group as it was.
                 groupController.OnChangeFocus(this);
             }
         }

@@ -62,9 +62,10 @@ namespace ZalneLia.Extension.UIComponent
             }
             else
             {
-                if (imageDisable != null && iconImage != null)
+                if (imageDisable != null && iconImage != null && spriteBackup == null)
                 {
-                    // The normal sprite is saved before the swap so that enabling can put it back.
+                    // The normal sprite is saved before the swap so that enabling can put it back;
+                    // disabling again keeps that saved sprite.
                     spriteBackup = iconImage.sprite;
                     iconImage.sprite = imageDisable.sprite;
                     iconImage.color = colorDisable;
@@ -135,9 +136,13 @@ namespace ZalneLia.Extension.UIComponent
         protected override void Awake()
         {
             base.Awake();
-            // The first child Image found becomes the icon; since GetComponentInChildren also
-            // searches this object, the panel's own required Image can be the one picked.
-            iconImage = gameObject.GetComponentInChildren<Image>();
+            // An icon set in the inspector is kept. Otherwise the first child Image found becomes
+            // the icon; since GetComponentInChildren also searches this object, the panel's own
+            // required Image can be the one picked.
+            if (iconImage == null)
+            {
+                iconImage = gameObject.GetComponentInChildren<Image>();
+            }
             if (iconImage == null)
             {
                 GameObject icon = new GameObject("Icon");
