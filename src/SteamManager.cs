@@ -238,6 +238,9 @@ public class SteamManager : MonoBehaviour
     /// <returns>steam上の自分（接続者）のアイコン画像</returns>
     public Sprite GetLargeIconSprite()
     {
+        if (!Initialized)
+            return null;
+
         return SteamUserUtil.GetLargeIconSprite(SteamUser.GetSteamID());
     }
 
@@ -273,8 +276,9 @@ public class SteamManager : MonoBehaviour
     /// <summary>SteamManagerが消されそうならAPIのハンドルを閉じる</summary>
     public static void ShutDownAPI()
     {
-        // Shuts down without checking Initialized, so Steam calls after this fail even if the
-        // manager still exists.
+        // Shuts down without checking Initialized; a manager that still exists stops using the API.
         SteamAPI.Shutdown();
+        if (s_instance != null)
+            s_instance.m_bInitialized = false;
     }
 }

@@ -99,14 +99,21 @@ public class SteamUserIcon : MonoBehaviour
     {
         //オフラインだったら処理をしません
         if (SteamUserUtil.IsUserOffLine(steamID))
+        {
+            isRoutineActive = false;
             yield break;
+        }
 
         //試行回数
         int tryCount = 0;
         //サーチ結果
         Sprite sp = null;
 
-        // The old sprite is cleared so the previous user's icon is not shown during retries.
+        // The previous user's Steam texture is freed, and the old sprite is cleared so it is not
+        // shown during retries.
+        if (isUseSteamuserIcon && ImageIcon.sprite != null)
+            Destroy(ImageIcon.sprite.texture);
+        isUseSteamuserIcon = false;
         ImageIcon.sprite = null;
 
         // Steam often returns no avatar until it has downloaded it, so the request is retried,

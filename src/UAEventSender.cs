@@ -35,7 +35,7 @@ public static class UAEventSender
     {
         UAEventSender.EventCategory category = UAEventSender.EventCategory.StartStage;
 
-        string eventKey = gameVal.selectedChara.ToString () + string.Format ("{0:00}");
+        string eventKey = gameVal.selectedChara.ToString () + string.Format ("{0:00}", gameVal.selectStageLv);
 
         SendCustomEvent (category, eventKey);
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.UI;
 using ZalneLia.Steamworks;
 using Xunit;
 
@@ -276,6 +277,25 @@ public class ProgressTests : EngineTest
             Assert.Equal(new[] { 1250, 3 }, details);
             Assert.Equal(SteamManager.userID, entry.m_steamIDUser.m_SteamID);
         }
+    }
+
+    [Fact]
+    public void ARankIconAskedForWhileOfflineIsLoadedWhenAskedAgainOnline()
+    {
+        StartSteamBehindTheLicenceCheck();
+        var go = new GameObject("Icon");
+        go.AddComponent<Image>();
+        var icon = go.AddComponent<SteamUserIcon>();
+        var fallback = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero);
+        GamePlayScene.Set(icon, "defaultSprite", fallback);
+
+        SteamAPI.Shutdown();
+        icon.LoadIconImage(SteamManager.steamUserID);
+        EngineHost.Frame();
+        SteamAPI.Init();
+        icon.LoadIconImage(SteamManager.steamUserID);
+
+        Assert.True(Frames(() => icon.sprite == fallback));
     }
 
     static SteamLeaderboard_t LeaderboardOf(SteamLeaderboard boards, int index)

@@ -58,6 +58,7 @@ namespace ZalneLia.Steamworks
 		private CallResult<LeaderboardScoresDownloaded_t> callBackScoreDownloaded;
 
 		bool isCurrentScorePosted = false;
+		bool isCurrentBoardSearched = false;
 		public const int MaxOfUserLeaderboardRange = 100;
 
 		OnDownloadedScores delegateOnScoreDownloaded;
@@ -109,15 +110,16 @@ namespace ZalneLia.Steamworks
 				  ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNumeric);
 
 				// A zero handle means no request was started, so no result is awaited.
+				isCurrentBoardSearched = hSteamAPICall.m_SteamAPICall == 0;
 				if (hSteamAPICall.m_SteamAPICall != 0)
 					callBackFindLeaderboard.Set(hSteamAPICall);
 
-				// Each search waits until its board's handle is filled before the next search
-				// starts, because one CallResult tracks only one pending call at a time.
+				// Each search waits until its result comes back, found or not, before the next
+				// search starts, because one CallResult tracks only one pending call at a time.
 				yield return null; // 서버 왕복 시간이 있으므로 이렇게 강제적으로 대기시킨다.
 
 				// live로 가면 갑작스러운 결과 패킷 중지로 제대로 가져오지 못하는 경우가 생긴다.
-				while (leaderboards[i].m_SteamLeaderboard == 0)
+				while (!isCurrentBoardSearched)
 				{
 					yield return null;
 				}
@@ -127,6 +129,7 @@ namespace ZalneLia.Steamworks
 
 		void OnFindLeaderboard(LeaderboardFindResult_t pResult, bool bIOFailure)
 		{
+			isCurrentBoardSearched = true;
 			if ((pResult.m_bLeaderboardFound == 0) | bIOFailure)
 			{
 				Debug.Log(string.Format("There No Match Leaderboard"));
@@ -226,9 +229,12 @@ namespace ZalneLia.Steamworks
 					scoreArray[i].score, scoreArray[i].details, countDetails);
 				if (hSteamAPICall.m_SteamAPICall != 0)
 					callBackScoreUploaded.Set(hSteamAPICall);
+				else
+					isCurrentScorePosted = true;
 
 				// Scores are uploaded one at a time, each waiting for its result, because one
-				// CallResult tracks only the most recent upload.
+				// CallResult tracks only the most recent upload; an upload never started is not
+				// waited for.
 				yield return null;
 
 				// 기다려

@@ -89,7 +89,15 @@ namespace ZalneLia.Steamworks
 			// Linear colour space and no mipmaps, so the raw bytes load unchanged into a single
 			// level.
 			Texture2D avatarIconTexture = new Texture2D((int)width, (int)height, TextureFormat.RGBA32, false, true);
-			avatarIconTexture.LoadRawTextureData(image);
+			// Steam rows run top to bottom while texture rows start at the bottom, so the rows are
+			// loaded in reverse.
+			byte[] flipped = new byte[imageSize];
+			int rowSize = (int)width * 4;
+			for (int row = 0; row < height; row++)
+			{
+				System.Array.Copy(image, row * rowSize, flipped, ((int)height - 1 - row) * rowSize, rowSize);
+			}
+			avatarIconTexture.LoadRawTextureData(flipped);
 			avatarIconTexture.Apply();
 			return avatarIconTexture;
 
@@ -108,9 +116,7 @@ namespace ZalneLia.Steamworks
 				return null;
 			}
 
-			// The negative height flips the rect vertically, since Steam rows run top to bottom
-			// while Unity textures start at the bottom.
-			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, -texture.height), new Vector2(0.5f, 0.5f));
+			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
 			return sprite;
 		}
@@ -128,7 +134,7 @@ namespace ZalneLia.Steamworks
 				return null;
 			}
 
-			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, -texture.height), new Vector2(0.5f, 0.5f));
+			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
 			return sprite;
 		}
@@ -146,7 +152,7 @@ namespace ZalneLia.Steamworks
 				return null;
 			}
 
-			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, -texture.height), new Vector2(0.5f, 0.5f));
+			var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
 			return sprite;
 		}
