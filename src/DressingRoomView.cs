@@ -707,10 +707,6 @@ public class DressingRoomView : BaseView
     private void FocusFirstCostumeBtn(bool playSE = true)
     {
         FocusCostume(0);
-        var btn = costumeBtnGroup.listGroup[0] as CostumeSelectButton;
-        Vector3 pos = btn.transform.position;
-        pos.x -= 1.0f;
-        btnCursor.Show(pos);
         if (playSE)
             Res.Play(Res.SE.MouseOver);
     }

@@ -1064,7 +1064,7 @@ namespace Escape
             state.stage_state = (int)DBTStage.PlayState.Clear;
             if (m_IsMissionAllClear) {
                 // ミッション初達成の場合.
-                if (prevState == null || prevState.Value.missionState == DBTStage.MissionState.NotAchieved) {
+                if (prevState.Value.missionState == DBTStage.MissionState.NotAchieved) {
                     SingletonBase<PlayerModel>.Instance.AddPoint(m_dbmStageMasta.Value.mission_pt);
                 }
             }
