@@ -26,6 +26,12 @@ public abstract class EngineTest : IDisposable
         return go.AddComponent<T>();
     }
 
+    /// <summary>A sprite of its own, on a 1×1 texture, where a scene would hold art.</summary>
+    protected static Sprite BlankSprite()
+    {
+        return Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero);
+    }
+
     /// <summary>Calls a view's own private method.</summary>
     protected static object Call(object target, string method, params object[] args)
     {

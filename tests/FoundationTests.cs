@@ -72,11 +72,11 @@ public class FoundationTests : EngineTest
     public void AButtonDisabledWhileHoveredGetsItsOwnSpriteBackWhenEnabled()
     {
         var go = new GameObject("Button");
-        var own = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero);
+        var own = BlankSprite();
         go.AddComponent<Image>().sprite = own;
         var button = go.AddComponent<ImageButton>();
-        GamePlayScene.Set(button, "spriteMouseOver", Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero));
-        GamePlayScene.Set(button, "spriteDisable", Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero));
+        GamePlayScene.Set(button, "spriteMouseOver", BlankSprite());
+        GamePlayScene.Set(button, "spriteDisable", BlankSprite());
 
         button.SetFocus();
         button.IsEnable = false;

@@ -286,7 +286,7 @@ public class ProgressTests : EngineTest
         var go = new GameObject("Icon");
         go.AddComponent<Image>();
         var icon = go.AddComponent<SteamUserIcon>();
-        var fallback = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGB24, false), new Rect(0, 0, 1, 1), Vector2.zero);
+        var fallback = BlankSprite();
         GamePlayScene.Set(icon, "defaultSprite", fallback);
 
         SteamAPI.Shutdown();
