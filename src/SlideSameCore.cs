@@ -128,8 +128,8 @@ public class SlideSameCore : MonoBehaviour
 				Block block = Object.Instantiate(baseBlock, m_BlockParent);
 				// Tile (j, i) sits j offsets right and i offsets up from the template, e.g. (3, 2)
 				// is 1.86 right and 1.24 up.
-				block.transform.localPosition = new Vector2(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)j, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i);
-				block.gameObject.SetActive(value: true);
+				block.transform.localPosition = new Vector2(baseBlock.transform.localPosition.x + m_BlockOffsetX * j, baseBlock.transform.localPosition.y + m_BlockOffsetY * i);
+				block.gameObject.SetActive(true);
 				block.gameObject.name = "Block_" + block.colorType;
 				block.SetCoordinate(j, i);
 				// Cells are stored as [column, row], matching SetCoordinate(col, row).
@@ -148,32 +148,32 @@ public class SlideSameCore : MonoBehaviour
 	/// </summary>
 	private Block CreateNextBlock()
 	{
-		List<int> list = new List<int>();
+		List<int> colorCounts = new List<int>();
 		// One counter per colour value 0 to 6, used as an index by colorType.
 		for (int i = 0; i < 7; i++)
 		{
-			list.Add(0);
+			colorCounts.Add(0);
 		}
 		for (int j = 0; j < 20; j++)
 		{
 			for (int k = 0; k < 20; k++)
 			{
-				if (!(BlockArray[k, j] == null))
+				if (BlockArray[k, j] != null)
 				{
-					list[(int)BlockArray[k, j].colorType]++;
+					colorCounts[(int)BlockArray[k, j].colorType]++;
 				}
 			}
 		}
 		Block.ColorType colorType;
 		do
 		{
-			Block.ColorType num = (Block.ColorType)Random.Range(0, list.Count);
-			colorType = ((list[(int)num] <= 0) ? Block.ColorType.None : num);
+			Block.ColorType candidate = (Block.ColorType)Random.Range(0, colorCounts.Count);
+			colorType = ((colorCounts[(int)candidate] <= 0) ? Block.ColorType.None : candidate);
 		}
 		while (colorType == Block.ColorType.None);
 		Block block = Object.Instantiate(baseBlock, m_NextBlockParent);
 		block.SetBlockData(new BlockData { kind = block.BlockKind, colorType = colorType });
-		block.gameObject.SetActive(value: true);
+		block.gameObject.SetActive(true);
 		return block;
 	}
 
@@ -190,7 +190,7 @@ public class SlideSameCore : MonoBehaviour
 		{
 			for (int j = 0; j < 20; j++)
 			{
-				if (!(BlockArray[j, i] == null))
+				if (BlockArray[j, i] != null)
 				{
 					Object.Destroy(BlockArray[j, i].gameObject);
 					BlockArray[j, i] = null;
@@ -269,7 +269,7 @@ public class SlideSameCore : MonoBehaviour
 	/// </summary>
 	public int CountChainBlock(Block centerBlock)
 	{
-		int num = 1;
+		int count = 1;
 		if (centerBlock.IsExplored)
 		{
 			return 0;
@@ -281,7 +281,7 @@ public class SlideSameCore : MonoBehaviour
 			block = BlockArray[centerBlock.Col - 1, centerBlock.Row];
 			if (block != null && centerBlock.colorType == block.colorType)
 			{
-				num += CountChainBlock(block);
+				count += CountChainBlock(block);
 			}
 		}
 		if (centerBlock.Col < 19)
@@ -289,7 +289,7 @@ public class SlideSameCore : MonoBehaviour
 			block = BlockArray[centerBlock.Col + 1, centerBlock.Row];
 			if (block != null && centerBlock.colorType == block.colorType)
 			{
-				num += CountChainBlock(block);
+				count += CountChainBlock(block);
 			}
 		}
 		if (centerBlock.Row > 0)
@@ -297,7 +297,7 @@ public class SlideSameCore : MonoBehaviour
 			block = BlockArray[centerBlock.Col, centerBlock.Row - 1];
 			if (block != null && centerBlock.colorType == block.colorType)
 			{
-				num += CountChainBlock(block);
+				count += CountChainBlock(block);
 			}
 		}
 		if (centerBlock.Row < 19)
@@ -305,10 +305,10 @@ public class SlideSameCore : MonoBehaviour
 			block = BlockArray[centerBlock.Col, centerBlock.Row + 1];
 			if (block != null && centerBlock.colorType == block.colorType)
 			{
-				num += CountChainBlock(block);
+				count += CountChainBlock(block);
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -413,87 +413,85 @@ public class SlideSameCore : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Packs every row toward column 19, keeping tile order. num is the next free column counted
-	/// from the right; a tile already sitting at num stays put.
+	/// Packs every row toward column 19, keeping tile order. freeCol is the next free column
+	/// counted from the right; a tile already sitting at freeCol stays put.
 	/// </summary>
 	public void RightMoveBlocks()
 	{
-		bool flag = false;
-		List<BlockCoodinate> list = new List<BlockCoodinate>();
+		bool moved = false;
+		List<BlockCoodinate> emptyList = new List<BlockCoodinate>();
 		for (int i = 0; i < 20; i++)
 		{
-			int num = 19;
-			for (int num2 = 19; num2 >= 0; num2--)
+			int freeCol = 19;
+			for (int j = 19; j >= 0; j--)
 			{
-				if (num2 == num && BlockArray[num2, i] != null)
+				if (j == freeCol && BlockArray[j, i] != null)
 				{
-					num--;
+					freeCol--;
 				}
-				else if (!(BlockArray[num2, i] == null))
+				else if (BlockArray[j, i] != null)
 				{
-					BlockArray[num, i] = BlockArray[num2, i];
-					BlockArray[num2, i] = null;
-					BlockArray[num, i].SetCoordinate(num, i);
-					BlockArray[num, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)num, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i), 0.3f);
-					num--;
-					flag = true;
+					BlockArray[freeCol, i] = BlockArray[j, i];
+					BlockArray[j, i] = null;
+					BlockArray[freeCol, i].SetCoordinate(freeCol, i);
+					BlockArray[freeCol, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * freeCol, baseBlock.transform.localPosition.y + m_BlockOffsetY * i), 0.3f);
+					freeCol--;
+					moved = true;
 				}
 			}
 			// Rows that moved at least one tile and still have a gap record their first empty
 			// column from the right.
-			if (num != 19 && num >= 0)
+			if (freeCol != 19 && freeCol >= 0)
 			{
-				BlockCoodinate item = new BlockCoodinate(num, i);
-				list.Add(item);
+				emptyList.Add(new BlockCoodinate(freeCol, i));
 			}
 		}
 		// A move counts, and new tiles are requested, only when at least one tile actually moved.
-		if (flag)
+		if (moved)
 		{
 			onAddEfforts();
-			StartCoroutine(AddBlocks(list));
+			StartCoroutine(AddBlocks(emptyList));
 		}
 	}
 
 	/// <summary>
-	/// Mirror of RightMoveBlocks: packs rows toward column 0, and num is the first free column
+	/// Mirror of RightMoveBlocks: packs rows toward column 0, and freeCol is the first free column
 	/// after packing.
 	/// </summary>
 	public void LeftMoveBlocks()
 	{
-		bool flag = false;
-		List<BlockCoodinate> list = new List<BlockCoodinate>();
+		bool moved = false;
+		List<BlockCoodinate> emptyList = new List<BlockCoodinate>();
 		for (int i = 0; i < 20; i++)
 		{
-			int num = 0;
+			int freeCol = 0;
 			for (int j = 0; j < 20; j++)
 			{
-				if (j == num && BlockArray[j, i] != null)
+				if (j == freeCol && BlockArray[j, i] != null)
 				{
-					num++;
+					freeCol++;
 				}
-				else if (!(BlockArray[j, i] == null))
+				else if (BlockArray[j, i] != null)
 				{
-					BlockArray[num, i] = BlockArray[j, i];
+					BlockArray[freeCol, i] = BlockArray[j, i];
 					BlockArray[j, i] = null;
-					BlockArray[num, i].SetCoordinate(num, i);
-					BlockArray[num, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)num, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)i), 0.3f);
-					num++;
-					flag = true;
+					BlockArray[freeCol, i].SetCoordinate(freeCol, i);
+					BlockArray[freeCol, i].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * freeCol, baseBlock.transform.localPosition.y + m_BlockOffsetY * i), 0.3f);
+					freeCol++;
+					moved = true;
 				}
 			}
-			// For example, a row with 5 tiles packed left gives num 5, so column 5 is recorded as
+			// For example, a row with 5 tiles packed left gives freeCol 5, so column 5 is recorded as
 			// the first empty cell.
-			if (num <= 19 && num != 0)
+			if (freeCol <= 19 && freeCol != 0)
 			{
-				BlockCoodinate item = new BlockCoodinate(num, i);
-				list.Add(item);
+				emptyList.Add(new BlockCoodinate(freeCol, i));
 			}
 		}
-		if (flag)
+		if (moved)
 		{
 			onAddEfforts();
-			StartCoroutine(AddBlocks(list));
+			StartCoroutine(AddBlocks(emptyList));
 		}
 	}
 
@@ -504,20 +502,20 @@ public class SlideSameCore : MonoBehaviour
 	{
 		for (int i = 0; i < 20; i++)
 		{
-			int num = 19;
-			for (int num2 = 19; num2 >= 0; num2--)
+			int freeRow = 19;
+			for (int j = 19; j >= 0; j--)
 			{
-				if (num2 == num && BlockArray[i, num2] != null)
+				if (j == freeRow && BlockArray[i, j] != null)
 				{
-					num--;
+					freeRow--;
 				}
-				else if (!(BlockArray[i, num2] == null))
+				else if (BlockArray[i, j] != null)
 				{
-					BlockArray[i, num] = BlockArray[i, num2];
-					BlockArray[i, num2] = null;
-					BlockArray[i, num].SetCoordinate(i, num);
-					BlockArray[i, num].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)i, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)num), 0.3f);
-					num--;
+					BlockArray[i, freeRow] = BlockArray[i, j];
+					BlockArray[i, j] = null;
+					BlockArray[i, freeRow].SetCoordinate(i, freeRow);
+					BlockArray[i, freeRow].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * i, baseBlock.transform.localPosition.y + m_BlockOffsetY * freeRow), 0.3f);
+					freeRow--;
 				}
 			}
 		}
@@ -530,20 +528,20 @@ public class SlideSameCore : MonoBehaviour
 	{
 		for (int i = 0; i < 20; i++)
 		{
-			int num = 0;
+			int freeRow = 0;
 			for (int j = 0; j < 20; j++)
 			{
-				if (j == num && BlockArray[i, j] != null)
+				if (j == freeRow && BlockArray[i, j] != null)
 				{
-					num++;
+					freeRow++;
 				}
-				else if (!(BlockArray[i, j] == null))
+				else if (BlockArray[i, j] != null)
 				{
-					BlockArray[i, num] = BlockArray[i, j];
+					BlockArray[i, freeRow] = BlockArray[i, j];
 					BlockArray[i, j] = null;
-					BlockArray[i, num].SetCoordinate(i, num);
-					BlockArray[i, num].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * (float)i, baseBlock.transform.localPosition.y + m_BlockOffsetY * (float)num), 0.3f);
-					num++;
+					BlockArray[i, freeRow].SetCoordinate(i, freeRow);
+					BlockArray[i, freeRow].transform.DOLocalMove(new Vector3(baseBlock.transform.localPosition.x + m_BlockOffsetX * i, baseBlock.transform.localPosition.y + m_BlockOffsetY * freeRow), 0.3f);
+					freeRow++;
 				}
 			}
 		}
@@ -561,7 +559,6 @@ public class SlideSameCore : MonoBehaviour
 
 	private IEnumerator AddBlocks(List<BlockCoodinate> emptyList)
 	{
-		_ = emptyList.Count;
 		yield break;
 	}
 }
