@@ -69,12 +69,12 @@ public class AESEncrypter : MonoBehaviour
         ICryptoTransform decryptor = RijndaelCipher.CreateDecryptor();
 
         MemoryStream encryptedUsingStream = new MemoryStream(arrayBytesCrypt, iv.Length, arrayBytesCrypt.Length - iv.Length);
-        CryptoStream encryptStream = new CryptoStream(encryptedUsingStream, decryptor, CryptoStreamMode.Read);
+        CryptoStream decryptStream = new CryptoStream(encryptedUsingStream, decryptor, CryptoStreamMode.Read);
 
         // The buffer is sized to the ciphertext, which is never shorter than the plaintext; a
         // single Read may return fewer bytes, and unused trailing bytes decode as NUL characters.
         byte[] resultTemp = new byte[arrayBytesCrypt.Length];
-        encryptStream.Read(resultTemp, 0, resultTemp.Length);
+        decryptStream.Read(resultTemp, 0, resultTemp.Length);
         string result = Encoding.UTF8.GetString(resultTemp);
         return result;
     }

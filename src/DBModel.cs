@@ -135,20 +135,20 @@ public class DBModel : SingletonBase<DBModel>
 
     public bool Save()
     {
-        var b = Save(AppModel.DataPath, AppModel.EncryptKey);
+        var saved = Save(AppModel.DataPath, AppModel.EncryptKey);
         // A successful save counts as loaded data, so a later Load without forceLoad skips the
         // file.
-        if (b && !IsLoadData) {
+        if (saved && !IsLoadData) {
             IsLoadData = true;
         }
-        return b;
+        return saved;
     }
 
     bool Load(string path, string encryptKey)
     {
         var filename = path + LocalDBName;
         // No file means no data loaded. The caller then keeps the empty or initialized tables.
-        if (!FileUtil.IxExistFile(filename))
+        if (!FileUtil.IsExistFile(filename))
         {
             return false;
         }

@@ -5,7 +5,7 @@ using System.IO;
 /// </summary>
 public class FileUtil
 {
-    public static bool IxExistFile(string filename)
+    public static bool IsExistFile(string filename)
     {
         return File.Exists(filename);
     }

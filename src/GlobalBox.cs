@@ -38,18 +38,18 @@ public class GlobalBox : ZLSingletonBehaviour<GlobalBox>
         obj.name = inputManager.name;
 
         // セーブデータから設定を反映
-        SaveData.ConfigData filePath = appData.saveData.sysConfData;
+        SaveData.ConfigData config = appData.saveData.sysConfData;
         gameText = GameText.Instance;
         // Language is applied before volumes and screen so text shown from here on uses the saved
         // language.
-        gameText.Language = filePath.language;
+        gameText.Language = config.language;
 
         // サウンドを設定
-        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.BGM, filePath.volumeBGM);
-        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.SE, filePath.volumeSE);
-        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.VOICE, filePath.volumeVoice);
+        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.BGM, config.volumeBGM);
+        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.SE, config.volumeSE);
+        ZalneLia.Foundation.Audio.ZLSoundPlayer.SetVolume((int)SoundDef.SoundType.VOICE, config.volumeVoice);
 
         // 画面設定
-        ScreenManager.SetScreenResolution(filePath.resolution, filePath.isFullScreen);
+        ScreenManager.SetScreenResolution(config.resolution, config.isFullScreen);
     }
 }

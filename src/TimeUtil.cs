@@ -86,8 +86,8 @@ public class TimeUtil
     /// </summary>
     public static int[] SeparateSecond(long time)
     {
-        var hour = time / 3600;
-        var min = (time - hour * 3600) / 60;
+        var hour = time / HourSecond;
+        var min = (time - hour * HourSecond) / 60;
         var second = time % 60;
         return new int[] { (int)hour, (int)min, (int)second };
     }
