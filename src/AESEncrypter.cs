@@ -75,8 +75,7 @@ public class AESEncrypter : MonoBehaviour
         // single Read may return fewer bytes, and unused trailing bytes decode as NUL characters.
         byte[] resultTemp = new byte[arrayBytesCrypt.Length];
         decryptStream.Read(resultTemp, 0, resultTemp.Length);
-        string result = Encoding.UTF8.GetString(resultTemp);
-        return result;
+        return Encoding.UTF8.GetString(resultTemp);
     }
 
 

@@ -200,11 +200,11 @@ public class Block : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, 
         {
             seqMove.Kill(false);
         }
-        Vector3 temp = pos;
+        Vector3 overshoot = pos;
         // Overshoots 0.16 below the target for 0.3 s, then settles up onto it in 0.1 s, a small
         // landing bounce.
-        temp.y -= 0.16f;
-        seqMove = DOTween.Sequence().Append(this.transform.DOLocalMove(temp, 0.3f))
+        overshoot.y -= 0.16f;
+        seqMove = DOTween.Sequence().Append(this.transform.DOLocalMove(overshoot, 0.3f))
             .Append(this.transform.DOLocalMove(pos, 0.1f)).
             SetEase(Ease.InCirc).
             SetLink(this.gameObject);
@@ -221,14 +221,14 @@ public class Block : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, 
         // Circle burst, shrink to 0.8 in 0.2 s, star burst, shrink to zero in 0.2 s, then destroy:
         // about 0.4 s in all.
         seq_Delete = DOTween.Sequence().OnStart(() => {
-            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff")) as GameObject;
+            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff"));
             pEft.transform.position = this.transform.position;
             // Pushes the particle to z -10 so it draws in front of the blocks.
             pEft.transform.SetLocalZ(-10.0f);
         }).
         Append(this.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.2f)).
         AppendCallback(() => {
-            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockStarEff")) as GameObject;
+            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockStarEff"));
             pEft.transform.position = this.transform.position;
             pEft.transform.SetLocalZ(-10.0f);
         }).
@@ -247,19 +247,19 @@ public class Block : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, 
     public void DeleteCountMission(Vector3 missionPos)
     {
         seq_Delete = DOTween.Sequence().OnStart(() => {
-            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff")) as GameObject;
+            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff"));
             pEft.transform.position = this.transform.position;
         }).
         Append(this.transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.2f)).
         AppendCallback(() => {
-            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockStarEff")) as GameObject;
+            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockStarEff"));
             pEft.transform.position = this.transform.position;
         }).
         Join(this.transform.DOMove(missionPos, 0.5f)).
         Join(this.transform.DOLocalRotate(new Vector3(0, 0, 1080),0.5f, RotateMode.FastBeyond360))
         .AppendCallback(() =>
         {
-            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff")) as GameObject;
+            var pEft = Instantiate(Resources.Load<GameObject>("Prefabs/GamePlay/Particle/BlockCirlsEff"));
             pEft.transform.position = this.transform.position;
             Destroy(this.gameObject);
             return;

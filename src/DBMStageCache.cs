@@ -39,7 +39,6 @@ public class DBMStageCache : CacheMaster<int,DBMStage>
 
 	public int FindIndex(int stage_id) {
 		// The last record with this id, or -1 when there is none.
-		var lastIndex = m_Records.FindLastIndex(x => x.stage_id == stage_id);
-		return lastIndex;
+		return m_Records.FindLastIndex(x => x.stage_id == stage_id);
 	}
 }

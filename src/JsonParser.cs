@@ -14,8 +14,7 @@ public static class JsonParser
         try
         {
             //JsonのEncode処理
-            var data = JsonConvert.SerializeObject(obj);
-            return data;
+            return JsonConvert.SerializeObject(obj);
         }
         catch (Exception ex)
         {
@@ -39,8 +38,7 @@ public static class JsonParser
         {
             // Newtonsoft returns default(T) for a null or empty input and throws on malformed
             // JSON.
-            var data = JsonConvert.DeserializeObject<T>(json);
-            return data;
+            return JsonConvert.DeserializeObject<T>(json);
         }
         catch (Exception ex)
         {

@@ -963,12 +963,12 @@ namespace Escape
 
             // The slide keys are checked before the directions. Only one action is handled per
             // frame because of the else-if chain.
-            if (Input.GetKeyDown(KeyCode.A) || PadInput.GetTriggerNow(8))
+            if (Input.GetKeyDown(KeyCode.A) || PadInput.GetTriggerNow(PadInput.TriggerShiftLeft))
             {
                 Res.Play(Res.SE.Decide);
                 OnSelectLeftSlide();
             }
-            else if (Input.GetKeyDown(KeyCode.D) || PadInput.GetTriggerNow(9))
+            else if (Input.GetKeyDown(KeyCode.D) || PadInput.GetTriggerNow(PadInput.TriggerShiftRight))
             {
                 Res.Play(Res.SE.Decide);
                 OnSelectRightSlide();
@@ -990,23 +990,23 @@ namespace Escape
                 OnSelectDownGrid();
             }
 
-            else if (Input.GetKeyDown(KeyCode.LeftArrow) || PadInput.GetTriggerNow(2))
+            else if (Input.GetKeyDown(KeyCode.LeftArrow) || PadInput.GetTriggerNow(PadInput.TriggerLeft))
             {
                 OnSelectLeftGrid();
             }
-            else if (Input.GetKeyDown(KeyCode.RightArrow) || PadInput.GetTriggerNow(3))
+            else if (Input.GetKeyDown(KeyCode.RightArrow) || PadInput.GetTriggerNow(PadInput.TriggerRight))
             {
                 OnSelectRightGrid();
             }
-            else if (Input.GetKeyDown(KeyCode.UpArrow) || PadInput.GetTriggerNow(0))
+            else if (Input.GetKeyDown(KeyCode.UpArrow) || PadInput.GetTriggerNow(PadInput.TriggerUp))
             {
                 OnSelectUpGrid();
             }
-            else if (Input.GetKeyDown(KeyCode.DownArrow) || PadInput.GetTriggerNow(1))
+            else if (Input.GetKeyDown(KeyCode.DownArrow) || PadInput.GetTriggerNow(PadInput.TriggerDown))
             {
                 OnSelectDownGrid();
             }
-            else if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) || PadInput.GetTriggerNow(4))
+            else if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) || PadInput.GetTriggerNow(PadInput.TriggerButtonA))
             {
                 OnSelectBlock();
             }

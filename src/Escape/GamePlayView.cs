@@ -816,12 +816,12 @@ namespace Escape
             if (!EscapeManager.Instance.IsControllable || isPause) return;
 
             // Pad buttons 10 and 6 mirror Escape and X for pause and retry.
-            if (Input.GetKeyDown(KeyCode.Escape) || PadInput.GetTriggerNow(10)) {
+            if (Input.GetKeyDown(KeyCode.Escape) || PadInput.GetTriggerNow(PadInput.TriggerMenu)) {
                 Res.Play(Res.SE.Decide);
                 OnClickPause(btnPause);
                 return;
             }
-            if (Input.GetKeyDown(KeyCode.X) || PadInput.GetTriggerNow(6)) {
+            if (Input.GetKeyDown(KeyCode.X) || PadInput.GetTriggerNow(PadInput.TriggerButtonX)) {
                 Res.Play(Res.SE.Decide);
                 OnClickRetry(btnRetry);
                 return;
