@@ -129,7 +129,7 @@ public class Goal : MonoBehaviour
     {
         m_BlockKind = info.kind;
         // A gate that needs a key starts locked, with lock and shutter visible.
-        m_IsNeedKey = info.need_key == 1 ? true : false;
+        m_IsNeedKey = info.need_key == 1;
         m_SpriteLock.enabled = m_IsNeedKey;
         m_SpriteShutter.enabled = m_IsNeedKey;
         m_IsLock = m_IsNeedKey;
