@@ -62,6 +62,6 @@ public class BaseView : ZLView
 
     public virtual void Switch()
     {
-        gameObject.SetActive(gameObject.activeSelf ? false : true);
+        gameObject.SetActive(!gameObject.activeSelf);
     }
 }

@@ -318,29 +318,29 @@ public class DressingRoomView : BaseView
 
         // Only the first branch that matches runs each frame, so the earlier bindings take
         // priority.
-        if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
         {
             //ボタン選択建定
             DecideFocusedBtn(costumeBtnGroup);
         }
-        else if (PadInput.GetTriggerNow(5) || Input.GetKeyDown(KeyCode.Escape))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Escape))
         {
             BackScene();
             Res.Play(Res.SE.Cancel);
         }
-        else if (PadInput.GetTriggerNow(6))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonX))
         {
             btnCursor.Hide();
             ToViewMode();
             Res.Play(Res.SE.Decide);
         }
-        else if (PadInput.GetTriggerNow(7))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonY))
         {
             btnCursor.Hide();
             OnClickPoint();
             Res.Play(Res.SE.Decide);
         }
-        else if (PadInput.GetTriggerNow(10))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerMenu))
         {
             //ジオラマモードへ
             btnCursor.Hide();
@@ -348,25 +348,25 @@ public class DressingRoomView : BaseView
             Res.Play(Res.SE.Decide);
         }
         else
-        if (PadInput.GetTriggerNow(8) || PadInput.GetTriggerNow(12) || Input.GetKeyDown(KeyCode.Q))
+        if (PadInput.GetTriggerNow(PadInput.TriggerShiftLeft) || PadInput.GetTriggerNow(PadInput.TriggerLeftTrigger) || Input.GetKeyDown(KeyCode.Q))
         {
             SelectPrevChara();
             Res.Play(Res.SE.Decide);
         }
         else
-        if (PadInput.GetTriggerNow(9) || PadInput.GetTriggerNow(11) || Input.GetKeyDown(KeyCode.E))
+        if (PadInput.GetTriggerNow(PadInput.TriggerShiftRight) || PadInput.GetTriggerNow(PadInput.TriggerRightTrigger) || Input.GetKeyDown(KeyCode.E))
         {
             SelectNextChara();
             Res.Play(Res.SE.Decide);
         }
         else
-        if (PadInput.GetTriggerNow(3) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+        if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
         {
             FocusCostume(m_SelectedCostumeIdx + 1);
             Res.Play(Res.SE.MouseOver);
         }
         else
-        if (PadInput.GetTriggerNow(2) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+        if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
         {
             FocusCostume(m_SelectedCostumeIdx - 1);
             Res.Play(Res.SE.MouseOver);
@@ -416,12 +416,12 @@ public class DressingRoomView : BaseView
         {
             // Pad button 8 works as a held modifier. While it is down, buttons 5, 6 and 7 act on
             // the selected object, and every other input is skipped for the frame.
-            if (PadInput.GetTrigger(8))    //キャラ・スタンプ操作
+            if (PadInput.GetTrigger(PadInput.TriggerShiftLeft))    //キャラ・スタンプ操作
             {
                 if (SelectedDioramaObject == null)
                     return;
 
-                if (PadInput.GetTriggerNow(5))
+                if (PadInput.GetTriggerNow(PadInput.TriggerButtonB))
                 {
                     if (SelectedDioramaObject.IsCharacter)
                         OnClickRemoveCharacter();
@@ -429,7 +429,7 @@ public class DressingRoomView : BaseView
                         OnClickRemoveStamp();
                     Res.Play(Res.SE.Cancel);
                 }
-                else if (PadInput.GetTriggerNow(6))
+                else if (PadInput.GetTriggerNow(PadInput.TriggerButtonX))
                 {
                     if (SelectedDioramaObject.IsCharacter)
                         OnClickChangeFace();
@@ -437,7 +437,7 @@ public class DressingRoomView : BaseView
                         OnClickRotateLeftStamp(null);
                     Res.Play(Res.SE.Decide);
                 }
-                else if (PadInput.GetTriggerNow(7))
+                else if (PadInput.GetTriggerNow(PadInput.TriggerButtonY))
                 {
                     if (SelectedDioramaObject.IsCharacter)
                         OnClickChangeCostume();
@@ -449,7 +449,7 @@ public class DressingRoomView : BaseView
                 // from firing in the same frame.
                 return;
             }
-            else if (PadInput.GetTriggerNow(6))  //キャラ追加メニュー
+            else if (PadInput.GetTriggerNow(PadInput.TriggerButtonX))  //キャラ追加メニュー
             {
                 // While the UI is hidden, the first press only reveals it again.
                 if (m_BtnHide)  //裏面表示中ならば表にする
@@ -467,13 +467,13 @@ public class DressingRoomView : BaseView
                 }
                 return;
             }
-            else if (PadInput.GetTriggerNow(9)) //選択切り替え
+            else if (PadInput.GetTriggerNow(PadInput.TriggerShiftRight)) //選択切り替え
             {
                 SwitchDioramaCharacter();
                 Res.Play(Res.SE.Decide);
                 return;
             }
-            else if (PadInput.GetTriggerNow(4))  //スタンプ追加メニュー
+            else if (PadInput.GetTriggerNow(PadInput.TriggerButtonA))  //スタンプ追加メニュー
             {
                 OnClickAddStampMenu(btnStampAddMode);
                 // The sound plays only if the button is enabled, matching OnClickAddStampMenu's
@@ -484,7 +484,7 @@ public class DressingRoomView : BaseView
             }
         }
 
-        if (PadInput.GetTriggerNow(5) || Input.GetKeyDown(KeyCode.Escape))     //戻る
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Escape))     //戻る
         {
             if (m_BtnHide)  //裏面表示中ならば表にする
             {
@@ -499,7 +499,7 @@ public class DressingRoomView : BaseView
                 FocusFirstCostumeBtn(false);
             }
         }
-        else if (PadInput.GetTriggerNow(10))     //裏面見せる
+        else if (PadInput.GetTriggerNow(PadInput.TriggerMenu))     //裏面見せる
         {
             if (m_BtnHide)  //裏面表示中ならば表にする
                 SetVisibleUIs(true);
@@ -507,17 +507,17 @@ public class DressingRoomView : BaseView
                 OnClickHideButtons();
             Res.Play(Res.SE.Decide);
         }
-        else if (PadInput.GetTriggerNow(7))      //背景切り替え
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonY))      //背景切り替え
         {
             OnClickChangeBGImage();
             if (btnChangeBG.IsEnable)
                 Res.Play(Res.SE.Decide);
         }
-        else if (PadInput.GetTriggerNow(17))
+        else if (PadInput.GetTriggerNow(PadInput.TriggerButtonSelect))
         {
             explanationPanels.OnClickSwitchFold();
         }
-        else if (PadInput.GetTrigger(3) || PadInput.GetTrigger(2) || PadInput.GetTrigger(0) || PadInput.GetTrigger(1))//キャラ移動操作
+        else if (PadInput.GetTrigger(PadInput.TriggerRight) || PadInput.GetTrigger(PadInput.TriggerLeft) || PadInput.GetTrigger(PadInput.TriggerUp) || PadInput.GetTrigger(PadInput.TriggerDown))//キャラ移動操作
         {
             // ビューモード
             if (isViewMode)
@@ -530,7 +530,7 @@ public class DressingRoomView : BaseView
                 MoveDioramaModeCharacterOrStamp();
             }
         }
-        else if (PadInput.GetTrigger(12))    //キャラ拡大
+        else if (PadInput.GetTrigger(PadInput.TriggerLeftTrigger))    //キャラ拡大
         {
             // ビューモード
             if (isViewMode)
@@ -543,7 +543,7 @@ public class DressingRoomView : BaseView
                 DioramaModeTriggerZoom(-1);
             }
         }
-        else if (PadInput.GetTrigger(11))    //キャラ縮小
+        else if (PadInput.GetTrigger(PadInput.TriggerRightTrigger))    //キャラ縮小
         {
             // ビューモード
             if (isViewMode)
@@ -576,7 +576,7 @@ public class DressingRoomView : BaseView
         if (InputManager.Instance.IsIuputMouse && btnCursor.IsActive)
             this.UnsetButtonCursorFocus<StageCharacterButton>();
 
-        if (PadInput.GetTriggerNow(5) || Input.GetKeyDown(KeyCode.Escape))
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonB) || Input.GetKeyDown(KeyCode.Escape))
         {
             OnClickBack(null);
             this.UnsetButtonCursorFocus<StageCharacterButton>();
@@ -586,7 +586,7 @@ public class DressingRoomView : BaseView
         else if (m_AddMode == SubMenuMode.AddCharacter)
         {
             //  RIGHT
-            if (PadInput.GetTriggerNow(3) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+            if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
             {
                 UnfocusAddCharacterOrStampGroup();
                 m_CharaOrStampAddIndex++;
@@ -606,7 +606,7 @@ public class DressingRoomView : BaseView
                 btnCursor.Show(pos);
             }
             //	LEFT
-            else if (PadInput.GetTriggerNow(2) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
             {
                 UnfocusAddCharacterOrStampGroup();
                 m_CharaOrStampAddIndex--;
@@ -624,7 +624,7 @@ public class DressingRoomView : BaseView
                 btnCursor.Show(pos);
             }
             // 決定
-            else if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
             {
                 // Before deciding, re-reads the focused button from the current index, since mouse
                 // focus may have cleared m_FocusedBtn.
@@ -636,7 +636,7 @@ public class DressingRoomView : BaseView
         else if (m_AddMode == SubMenuMode.AddStamp)
         {
             // RIGHT
-            if (PadInput.GetTriggerNow(3) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+            if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
             {
                 UnfocusAddCharacterOrStampGroup();
                 m_CharaOrStampAddIndex++;
@@ -653,7 +653,7 @@ public class DressingRoomView : BaseView
                 Res.Play(Res.SE.MouseOver);
             }
             // LEFT
-            else if (PadInput.GetTriggerNow(2) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
             {
                 UnfocusAddCharacterOrStampGroup();
                 m_CharaOrStampAddIndex--;
@@ -670,7 +670,7 @@ public class DressingRoomView : BaseView
                 Res.Play(Res.SE.MouseOver);
             }
             // 決定
-            else if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+            else if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
             {
                 m_FocusedBtn = dioramaStampAddBtnGroup.listGroup[m_CharaOrStampAddIndex] as ImageRadioButton;
                 DecideFocusStampBtn(dioramaStampAddBtnGroup);
@@ -1598,19 +1598,19 @@ public class DressingRoomView : BaseView
         // Distance from the bottom of the orthographic view to the character's SubRoot, converted
         // from world units into canvas pixels through the canvas scaler's reference pixels per
         // unit.
-        float ccp = Mathf.Abs(Camera.main.orthographicSize + characterObj.SubRoot.position.y) * RenderCanvas.referencePixelsPerUnit;
+        float subRootFromBottom = Mathf.Abs(Camera.main.orthographicSize + characterObj.SubRoot.position.y) * RenderCanvas.referencePixelsPerUnit;
         // Half the character's base height minus that distance; the result is measured against
         // 1080 below to decide how much scroll room to add.
-        float leftOverPoints221 = characterObj.GetBaseSize().y / 2 - ccp;
+        float leftOverPoints = characterObj.GetBaseSize().y / 2 - subRootFromBottom;
 
         // Doubles the shortfall below 1080 so the content grows evenly above and below the
         // character. For example, 880 left over gives (1080 - 880) * 2 = 400 extra height;
         // anything at or over 1080 adds nothing after the clamp below.
-        var r_LeftOverPoints = (1080 - leftOverPoints221) * 2;
+        var extraHeight = (AppDefine.DefaultScreenHeight - leftOverPoints) * 2;
 
         // キャラクターの大きさから2160以下ならば2160になるように
-        if (r_LeftOverPoints <= 0) r_LeftOverPoints = 0;
-        size.y += r_LeftOverPoints;
+        if (extraHeight <= 0) extraHeight = 0;
+        size.y += extraHeight;
 
         characterScroller.content.sizeDelta = size;
 
@@ -2073,8 +2073,8 @@ public class DressingRoomView : BaseView
         go.transform.SetParentAndZero(dioramaView);
         RectTransform bRect = go.AddComponent<RectTransform>();
 
-        GameObject go2 = new GameObject("CharacterLayout");
-        var gRect = go2.AddComponent<RectTransform>();
+        GameObject layoutObj = new GameObject("CharacterLayout");
+        var gRect = layoutObj.AddComponent<RectTransform>();
         gRect.transform.SetParentAndZero(go.transform);
         // Offsets the layout by the character's SubRoot so that SubRoot sits at the base object's
         // origin.
@@ -2087,10 +2087,10 @@ public class DressingRoomView : BaseView
         bRect.sizeDelta = chara.GetBaseSize();
 
         //ボトムインで邪魔なので,chara.localpositionを合わせる
-        Vector3 charapparentpo = characterObj.transform.parent.GetComponent<RectTransform>().localPosition + chara.SubRoot.localPosition;
+        Vector3 charaParentPos = characterObj.transform.parent.GetComponent<RectTransform>().localPosition + chara.SubRoot.localPosition;
         // X is forced to 0, so every added character starts horizontally centred. Y comes from the
         // main character's parent plus this character's SubRoot.
-        bRect.localPosition = new Vector3(0, charapparentpo.y, charapparentpo.z);
+        bRect.localPosition = new Vector3(0, charaParentPos.y, charaParentPos.z);
     
         // The new character starts at its bottom initial pose; AddCharacter's caller triggers the
         // enter animation.

@@ -101,18 +101,18 @@ public class GameOverPopup : BasePopup
         }
 
         // Decide is checked before movement and returns, so a frame with both only confirms.
-        if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return))//決定
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return))//決定
         {
             DecideFocusedStage();
             return;
         }
 
-        if (PadInput.GetTriggerNow(0) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))//上
+        if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))//上
         {
             MoveCursorFocus(-1);
             return;
         }
-        if (PadInput.GetTriggerNow(1) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))//下
+        if (PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))//下
         {
             MoveCursorFocus(1);
             return;

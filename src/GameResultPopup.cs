@@ -107,7 +107,7 @@ public class GameResultPopup : BasePopup
         }
 
         // Space also confirms here, unlike in the game-over popup.
-        if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) )//決定
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) )//決定
         {
             DecideFocusedStage();
             return;
@@ -115,12 +115,12 @@ public class GameResultPopup : BasePopup
 
         // Buttons in this popup are laid out left to right, so left/right move the cursor instead
         // of up/down.
-        if (PadInput.GetTriggerNow(2) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))//左
+        if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))//左
         {
             MoveCursorFocus(-1);
             return;
         }
-        if (PadInput.GetTriggerNow(3) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))//右
+        if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))//右
         {
             MoveCursorFocus(1);
             return;

@@ -109,21 +109,21 @@ public class HelpPopup : BasePopup
 
 	private void CheckInput()
 	{
-		if (PadInput.GetTriggerNow(3) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
+		if (PadInput.GetTriggerNow(PadInput.TriggerRight) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
 		{
 			OnClickNext(null);
 			Res.Play(Res.SE.Decide);
 		}
-		else if (PadInput.GetTriggerNow(2) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
+		else if (PadInput.GetTriggerNow(PadInput.TriggerLeft) || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
 		{
 			OnClickPrev(null);
 			Res.Play(Res.SE.Decide);
 		}
-		else if ((PadInput.GetTrigger(0) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W)) && InputIntervalCheck())
+		else if ((PadInput.GetTrigger(PadInput.TriggerUp) || Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W)) && InputIntervalCheck())
 		{
 			ScrollUp();
 		}
-		else if ((PadInput.GetTrigger(1) || Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S)) && InputIntervalCheck())
+		else if ((PadInput.GetTrigger(PadInput.TriggerDown) || Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S)) && InputIntervalCheck())
 		{
 			ScrollDown();
 		}
@@ -174,11 +174,11 @@ public class HelpPopup : BasePopup
 	private void SetHelpPage(int index)
 	{
 		// The old page is hidden first, while currentPage still points at it.
-		listHelpObj[(int)currentPage].SetActive(value: false);
+		listHelpObj[(int)currentPage].SetActive(false);
 		// The index wraps into 0 to 7, so the Credit page is reached this way too.
 		index = ZLMath.IndexOperation(index, 7);
 		currentPage = (Page)index;
-		listHelpObj[(int)currentPage].SetActive(value: true);
+		listHelpObj[(int)currentPage].SetActive(true);
 		scrollRect.verticalNormalizedPosition = 1f;
 		// The total shown is the enum count, 8, including Credit.
 		lblPageNum.text = string.Format(Res.ToText(Res.Str.HelpPage, 0), (int)(currentPage + 1), System.Enum.GetNames(typeof(Page)).Length);

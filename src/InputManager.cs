@@ -131,28 +131,28 @@ public class InputManager : ZLSingletonBehaviour<InputManager>
         {
             case Direction.Left:
                 // Pad triggers are numbered up 0, down 1, left 2, right 3.
-                if (!(Input.GetKey(KeyCode.LeftArrow) || PadInput.GetTrigger(2)))
+                if (!(Input.GetKey(KeyCode.LeftArrow) || PadInput.GetTrigger(PadInput.TriggerLeft)))
                 {
                     ResetLongPressTime(dir);
                     return false;
                 }
                 break;
             case Direction.Right:
-                if (!(Input.GetKey(KeyCode.RightArrow) || PadInput.GetTrigger(3)))
+                if (!(Input.GetKey(KeyCode.RightArrow) || PadInput.GetTrigger(PadInput.TriggerRight)))
                 {
                     ResetLongPressTime(dir);
                     return false;
                 }
                 break;
             case Direction.Up:
-                if (!(Input.GetKey(KeyCode.UpArrow) || PadInput.GetTrigger(0)))
+                if (!(Input.GetKey(KeyCode.UpArrow) || PadInput.GetTrigger(PadInput.TriggerUp)))
                 {
                     ResetLongPressTime(dir);
                     return false;
                 }
                 break;
             case Direction.Down:
-                if (!(Input.GetKey(KeyCode.DownArrow) || PadInput.GetTrigger(1)))
+                if (!(Input.GetKey(KeyCode.DownArrow) || PadInput.GetTrigger(PadInput.TriggerDown)))
                 {
                     ResetLongPressTime(dir);
                     return false;

@@ -34,11 +34,11 @@ public class LoadingView : BaseView
 	{
 		SetTextColor();
 		CompleteShowAnim = callback;
-		Animator component = GetComponent<Animator>();
+		Animator animator = GetComponent<Animator>();
 		// A trigger hash is picked at random, so the Animator must define every trigger from
 		// toShow1 to toShow10.
-		int num = TriggerActShow[Random.Range(0, TriggerActShow.Length)];
-		component.SetTrigger(num);
+		int trigger = TriggerActShow[Random.Range(0, TriggerActShow.Length)];
+		animator.SetTrigger(trigger);
 	}
 
 	private void SetTextColor()

@@ -59,15 +59,15 @@ public class QuitPopup : BasePopup
 		{
 			UnsetButtonCursorFocus();
 		}
-		if (PadInput.GetTriggerNow(1) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))
+		if (PadInput.GetTriggerNow(PadInput.TriggerDown) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))
 		{
 			MoveCursorFocus(1);
 		}
-		else if (PadInput.GetTriggerNow(0) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
+		else if (PadInput.GetTriggerNow(PadInput.TriggerUp) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
 		{
 			MoveCursorFocus(-1);
 		}
-		else if (PadInput.GetTriggerNow(4) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+		else if (PadInput.GetTriggerNow(PadInput.TriggerButtonA) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
 		{
 			DecideFocusedButton();
 		}
@@ -82,13 +82,12 @@ public class QuitPopup : BasePopup
 			Res.Play(Res.SE.MouseOver);
 			return;
 		}
-		int idxFocusedBtn = m_IdxFocusedBtn;
 		// Clamped rather than wrapped, so moving past either end leaves the focus unchanged.
-		int num = Mathf.Clamp(idxFocusedBtn + addindex, 0, focusBtns.Length - 1);
-		if (idxFocusedBtn != num)
+		int nextIdx = Mathf.Clamp(m_IdxFocusedBtn + addindex, 0, focusBtns.Length - 1);
+		if (m_IdxFocusedBtn != nextIdx)
 		{
-			ImageButton imageButton = focusBtns[num];
-			if (!(imageButton == null))
+			ImageButton imageButton = focusBtns[nextIdx];
+			if (imageButton != null)
 			{
 				OnEnterFocus(imageButton);
 				Res.Play(Res.SE.MouseOver);
@@ -116,27 +115,27 @@ public class QuitPopup : BasePopup
 		{
 			return;
 		}
-		int num = System.Array.IndexOf(focusBtns, imageButton);
+		int index = System.Array.IndexOf(focusBtns, imageButton);
 		// Only one button shows focus at a time; the one focused before is unfocused first.
-		if (m_IdxFocusedBtn != -1 && m_IdxFocusedBtn != num)
+		if (m_IdxFocusedBtn != -1 && m_IdxFocusedBtn != index)
 		{
 			focusBtns[m_IdxFocusedBtn].SetUnfocus();
 		}
-		m_IdxFocusedBtn = num;
+		m_IdxFocusedBtn = index;
 		imageButton.SetFocus();
-		if ((bool)btnCursor)
+		if (btnCursor)
 		{
 			Rect rect = imageButton.rectTransform.rect;
 			Rect cursorRect = btnCursor.GetCursorRect();
-			Vector3 zero = Vector3.zero;
-			zero.x = rect.width / 2f - cursorRect.width / 2f;
-			zero.y = (0f - rect.height) / 2f + cursorRect.height / 2f;
+			Vector3 offset = Vector3.zero;
+			offset.x = rect.width / 2f - cursorRect.width / 2f;
+			offset.y = -rect.height / 2f + cursorRect.height / 2f;
 			// Fixed shift that puts the cursor 300 units left of and 20 units above the button's
 			// bottom-right alignment.
-			zero.x -= 300f;
-			zero.y += 20f;
-			btnCursor.SetButtonPos(imageButton, zero);
-			btnCursor.gameObject.SetActive(value: true);
+			offset.x -= 300f;
+			offset.y += 20f;
+			btnCursor.SetButtonPos(imageButton, offset);
+			btnCursor.gameObject.SetActive(true);
 			imageButton.onExitFocus = OnExitFocus;
 		}
 	}
@@ -153,19 +152,19 @@ public class QuitPopup : BasePopup
 			m_IdxFocusedBtn = -1;
 		}
 		imageButton.SetUnfocus();
-		if ((bool)btnCursor)
+		if (btnCursor)
 		{
-			if (!(btnCursor.ParentBtn is ImageButton imageButton2))
+			if (!(btnCursor.ParentBtn is ImageButton cursorButton))
 			{
 				return;
 			}
 			// The exit handler is detached only when a cursor parent exists; if the early return
 			// is taken, it stays attached.
 			imageButton.onExitFocus = null;
-			if (imageButton == imageButton2)
+			if (imageButton == cursorButton)
 			{
 				btnCursor.UnsetButton();
-				btnCursor.gameObject.SetActive(value: false);
+				btnCursor.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -202,7 +201,7 @@ public class QuitPopup : BasePopup
 
 	public void OnClickClose(ZLReactor sender)
 	{
-		if ((bool)btnCursor)
+		if (btnCursor)
 		{
 			UnsetButtonCursorFocus();
 		}

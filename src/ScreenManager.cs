@@ -132,9 +132,7 @@ public class ScreenManager : ZLSingletonBehaviour<ScreenManager>
     /// </summary>
     /// <param name="isFullScreen">Is full screen.</param>
     public static void SetScreenResolution(bool isFullScreen) {
-        int width = 1920;
-        int height = 1080;
-        Screen.SetResolution(width, height, isFullScreen);
+        Screen.SetResolution(AppDefine.DefaultScreenWidth, AppDefine.DefaultScreenHeight, isFullScreen);
     }
 
     /// <summary>
@@ -142,8 +140,6 @@ public class ScreenManager : ZLSingletonBehaviour<ScreenManager>
     /// </summary>
     public static void SetScreenResolution(AppDefine.ScreenResolution resolution, bool isFullScreen) {
         var r = AppDefine.GetResolutionSize(resolution);
-        int width = r.x;
-        int height = r.y;
-        Screen.SetResolution(width, height, isFullScreen);
+        Screen.SetResolution(r.x, r.y, isFullScreen);
     }
 }

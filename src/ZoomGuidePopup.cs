@@ -193,7 +193,7 @@ public class ZoomGuidePopup : BaseView
     {
         // One key toggles both ways; isEnableGuide, not isEnable, decides whether this press hides
         // or shows.
-        if (PadInput.GetTriggerNow(7) || Input.GetKeyDown(KeyCode.Y))//ペアレント
+        if (PadInput.GetTriggerNow(PadInput.TriggerButtonY) || Input.GetKeyDown(KeyCode.Y))//ペアレント
         {
             if (isEnableGuide)
             {
