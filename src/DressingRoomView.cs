@@ -1881,8 +1881,8 @@ public class DressingRoomView : BaseView
             rectTransform.localPosition = CalcDioramaPos(rectTransform);
 
             // コントロールボタンのオフセットをリセット
-            var offsetPos2 = CalcControlButtonOffset(rectTransform);
-            charaControlBtnGroup.ResetOffset(offsetPos2);
+            var buttonOffset = CalcControlButtonOffset(rectTransform);
+            charaControlBtnGroup.ResetOffset(buttonOffset);
         }
         else if (SelectedDioramaObject.IsStamp)
         {
@@ -1912,8 +1912,8 @@ public class DressingRoomView : BaseView
             rectTransform.localPosition = CalcDioramaPos(rectTransform);
 
             // コントロールボタンのオフセットをリセット
-            var offsetPos2 = CalcControlButtonOffset(rectTransform);
-            stampControlBtnGroup.ResetOffset(offsetPos2);
+            var buttonOffset = CalcControlButtonOffset(rectTransform);
+            stampControlBtnGroup.ResetOffset(buttonOffset);
         }
     }
     #endregion マウス入力

@@ -131,8 +131,6 @@ public class HelpPopup : BasePopup
 
 	private void ScrollUp()
 	{
-		_ = (scrollRect.transform as RectTransform).sizeDelta;
-		_ = scrollRect.content.sizeDelta;
 		Vector2 anchoredPosition = scrollRect.content.anchoredPosition;
 		anchoredPosition.y -= 100f;
 		// anchoredPosition.y of 0 is the top of the content, so scrolling up stops there.
@@ -145,17 +143,17 @@ public class HelpPopup : BasePopup
 
 	private void ScrollDown()
 	{
-		Vector2 sizeDelta = (scrollRect.transform as RectTransform).sizeDelta;
-		Vector2 sizeDelta2 = scrollRect.content.sizeDelta;
+		Vector2 viewSize = (scrollRect.transform as RectTransform).sizeDelta;
+		Vector2 contentSize = scrollRect.content.sizeDelta;
 		Vector2 anchoredPosition = scrollRect.content.anchoredPosition;
 		anchoredPosition.y += 100f;
 		// Content shorter than the viewport does not scroll. Otherwise the limit is content height
 		// minus viewport height, e.g. 900 - 600 = 300.
-		if (!(sizeDelta2.y < sizeDelta.y))
+		if (!(contentSize.y < viewSize.y))
 		{
-			if (anchoredPosition.y >= sizeDelta2.y - sizeDelta.y)
+			if (anchoredPosition.y >= contentSize.y - viewSize.y)
 			{
-				anchoredPosition.y = sizeDelta2.y - sizeDelta.y;
+				anchoredPosition.y = contentSize.y - viewSize.y;
 			}
 			scrollRect.content.anchoredPosition = anchoredPosition;
 		}

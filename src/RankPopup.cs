@@ -469,7 +469,7 @@ public class RankPopup : BasePopup {
 		this.loadRankStep = LoadRankStep.World;
 		this.loadRankRoutine = this.LoadRankRoutine();
 
-		base.StartCoroutine(this.loadRankRoutine);
+		StartCoroutine(this.loadRankRoutine);
 	}
 
 	IEnumerator loadRankRoutine;
