@@ -87,7 +87,7 @@ public class CameraAspectFixer : MonoBehaviour
     private void UpdateScreenRate()
     {
         float targetAspect = aspect.y / aspect.x;
-        float currentAspect = (float)Screen.height / (float)Screen.width;
+        float currentAspect = (float)Screen.height / Screen.width;
 
         // A screen wider than the target gets side bars. For example, a 21:9 screen with a 16:9
         // target uses about 76% of the width, centred.

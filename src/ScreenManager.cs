@@ -90,7 +90,7 @@ public class ScreenManager : ZLSingletonBehaviour<ScreenManager>
         // This is height over width, the inverse of aspectRate: 9/16 = 0.5625.
         float targetAspect = aspect.y / aspect.x;
         
-        var windowAspect = (float)Screen.height / (float)Screen.width;
+        var windowAspect = (float)Screen.height / Screen.width;
         // The window is wider than the target, so bars go left and right. For a 2560x1080 window,
         // windowAspect = 0.421875, scaleWidth = 0.75 and rect x = 0.125.
         if (targetAspect > windowAspect) {
