@@ -75,10 +75,10 @@ public static class SteamDef
     {
         // Each character owns six consecutive boards; e.g. index 14 gives character 2, and indexes
         // from 48 go to challenge mode.
-        var characterIndex = leaderboardIndex / 6;
+        var characterIndex = leaderboardIndex / AppDefine.StageModeStageCount;
         CharacterDef.Chara chara = (CharacterDef.Chara)characterIndex;
         //キャラごとのステージ
-        if ((int)chara < 8)
+        if (chara < CharacterDef.Chara.Count)
         {
             // The full board index is passed, not the index within the character, so e.g. index 14
             // yields "_Stage_15".
@@ -116,7 +116,7 @@ public static class SteamDef
         {
             // The inverse of GetLeaderboardNameByIndex: character times six plus the zero-based
             // stage.
-            return ((int)charaType * 6) + stageIndex;
+            return ((int)charaType * AppDefine.StageModeStageCount) + stageIndex;
         }
         else
         {

@@ -65,11 +65,9 @@ public static class UAEventSender
             return;
         }
 
-        var s = eventName;
-
         Dictionary<string, object> eventValues = new Dictionary<string, object>();
         eventValues.Add(eventKey, 1);
-        AnalyticsResult res = Analytics.CustomEvent(s, eventValues);
+        AnalyticsResult res = Analytics.CustomEvent(eventName, eventValues);
 
         Debug.Log(("res = :" + res).Color(Color.cyan));
     }

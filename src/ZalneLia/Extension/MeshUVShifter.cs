@@ -64,7 +64,7 @@ namespace ZalneLia.Extension
 			}
 
 			meshBackup = skinnedMeshRenderer.sharedMesh;
-			meshShifted = Instantiate(meshBackup) as Mesh;
+			meshShifted = Instantiate(meshBackup);
 
 			Vector2[] uv = meshShifted.uv;
 			for(int i = 0; i < uv.Length; i++)
@@ -97,7 +97,7 @@ namespace ZalneLia.Extension
 			}
 
 			meshBackup = meshFilter.sharedMesh;
-			meshShifted = Instantiate(meshBackup) as Mesh;
+			meshShifted = Instantiate(meshBackup);
 
 			Vector2[] uv = meshShifted.uv;
 			for(int i = 0; i < uv.Length; i++)

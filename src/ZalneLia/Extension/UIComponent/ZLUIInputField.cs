@@ -106,15 +106,15 @@ namespace ZalneLia.Extension.UIComponent
                 // The caret object is looked up by the field's own name followed by " Input
                 // Caret", including inactive children.
                 string caretName = name + ObjNameCaret;
-                var smells = gameObject.GetComponentsInChildren<RectTransform>(true)
+                var carets = gameObject.GetComponentsInChildren<RectTransform>(true)
                     .Where(ic => ic.name.Equals(caretName));
                 // The caret lookup is cached only after a match is found, so a search that finds
                 // nothing runs again on the next call.
-                if(smells.Count()>0)
+                if(carets.Count()>0)
                 {
-                    inputCaret = new RectTransform[smells.Count()];
+                    inputCaret = new RectTransform[carets.Count()];
                     int index = 0;
-                    foreach (var c in smells)
+                    foreach (var c in carets)
                     {
                         inputCaret[index] = c;
                         index++;

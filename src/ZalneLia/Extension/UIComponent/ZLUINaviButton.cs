@@ -100,7 +100,7 @@ namespace ZalneLia.Extension.UIComponent
 			// can override it.
 			if(refNaviMenu == null)
 			{// ここでPrefabの検索とか、新規に生成するのは問題が起こりそうなのでやめる
-				var parentMenu = base.gameObject.GetComponentsInParent<ZLUINaviMenu>(true);
+				var parentMenu = gameObject.GetComponentsInParent<ZLUINaviMenu>(true);
 				if(parentMenu.Length > 0)
 				{
 					refNaviMenu = parentMenu[0];
@@ -120,7 +120,7 @@ namespace ZalneLia.Extension.UIComponent
 
 			if(refNaviMenu == null)
 			{
-				var parentMenu = base.gameObject.GetComponentsInParent<ZLUINaviMenu>(true);
+				var parentMenu = gameObject.GetComponentsInParent<ZLUINaviMenu>(true);
 				if(parentMenu.Length > 0)
 				{
 					refNaviMenu = parentMenu[0];

@@ -93,7 +93,7 @@ namespace ZalneLia.Extension.UIComponent
             {
                 if(refHomeNavi!=null)
                 {
-                    button = Instantiate(refHomeNavi) as ZLUINaviButton;
+                    button = Instantiate(refHomeNavi);
                     button.IsVisible = true;
                 }
             }
@@ -101,7 +101,7 @@ namespace ZalneLia.Extension.UIComponent
             {
                 if (refBaseNavi != null)
                 {
-                    button = Instantiate(refBaseNavi) as ZLUINaviButton;
+                    button = Instantiate(refBaseNavi);
                     button.IsVisible = true;
                 }
             }

@@ -89,7 +89,7 @@ namespace ZalneLia.Extension.UIComponent
                     // The sine argument of about 6π gives three full blink cycles over the
                     // reaction time: the blink colour shows on the positive half of each cycle and
                     // white on the negative half.
-                    float fsin = (float)WaitReact / ReactionTime;
+                    float fsin = WaitReact / ReactionTime;
                     fsin = Mathf.Sin((18.849556f) * fsin);
                     if (fsin >= 0f)
                     {
