@@ -90,7 +90,7 @@ public class ChallengeModeView : BaseView
         }
 
         CreateStageList();
-        SetStageClearCount(count, (int)stageList.Count);
+        SetStageClearCount(count, stageList.Count);
 
         // Input stays off until OnFinishedLoading, which runs after the scene fade, or at once
         // when there is no SceneLoader.
